@@ -1,0 +1,8 @@
+using System;
+
+public class PlayerScoreData
+{
+    public String Name;
+    public String Score;
+    public int position;
+}
