@@ -137,7 +137,7 @@ public class FacebookScripts : MonoBehaviour
     {
         Debug.Log("FB Login failed: " + error);
 
-        server.FinalizeCancelled(setErrorText: false, hideLoadingOnError: false);
+        server.FinalizeCancelled(userCancel: false, ignoreErrorPage: false);
 
         GameObject obj = GameObject.Find("Anchor");
         obj.collider.enabled = false;

@@ -30,12 +30,12 @@ public class SubmitScore : MonoBehaviour
 				RaceResults.playMode == MenuController.PlayMode.Bonus ||
 				RaceResults.playMode == MenuController.PlayMode.Special)
 			{
-				menu.SubmitScore(RaceResults.totalPoints);
+				menu.SubmitScore(RaceResults.totalPoints, null, null);
 			}
 			else
 			{
 				menu.AddSkillPoints(RaceResults.totalPoints);
-				menu.LoadHighscoresByID(RaceResults.tournamentId);
+				menu.LoadHighscoresByID(RaceResults.tournamentId, null, null);
 			}
 			// Set only when results existed, so a later activation can still submit.
 			didSubmit = true;
