@@ -439,7 +439,6 @@ public static class MenuScene
 		ShowMessage help = Button("HelpButton", top, "NavHelp").AddComponent<ShowMessage>();
 		help.title = "MsgHelpTitle";
 		help.text = "MsgHelpText";
-		mc.tournamentTimeLeft = Label("TournamentTimeLeft", page, "");
 
 		// Sign in: name and e-mail, or Facebook; both go on to the country page.
 		Transform login = mc.loginPage.transform;
@@ -497,6 +496,7 @@ public static class MenuScene
 		// Stages: the qualifier and final of the country, then the regional ones.
 		Transform stage = mc.stage.transform;
 		stage.gameObject.AddComponent<ResetInitStage>().target = ResetInitStage.Target.OnEnable;
+		mc.tournamentTimeLeft = Label("TournamentTimeLeft", stage, "");
 		RedirectLabel qualif = mc.stageCountryQualif = B.Object("StageCountryQualif", stage).AddComponent<RedirectLabel>();
 		RedirectLabel final = mc.stageCountryFinal = B.Object("StageCountryFinal", stage).AddComponent<RedirectLabel>();
 		SetStageNames names = stage.gameObject.AddComponent<SetStageNames>();

@@ -56,7 +56,11 @@ public static class RaceScene
 	{
 		GameObject go;
 		if (!prefabs.TryGetValue(name, out go) || go == null)
+		{
+			Engine.BeginBuild();
 			prefabs[name] = go = Engine.MakePrefab(build());
+			Engine.EndBuild();
+		}
 		return go;
 	}
 
@@ -360,7 +364,7 @@ public static class RaceScene
 
 		IngameTips tips = Build.Child<IngameTips>("Tips", panels);
 		GameObject panel = Build.Object("TipPanel", tips.transform);
-		tips.tipText = Build.Label("TipText", panel.transform, string.Empty, "InGameTip1").GetComponent<UILabel>();
+		tips.tipText = Build.Label("TipText", panel.transform, string.Empty, string.Empty).GetComponent<UILabel>();
 		IngameTipsAnimation slide = tips.animation = panel.AddComponent<IngameTipsAnimation>();
 		slide.tips = tips;
 		slide.tween = panel.AddComponent<TweenTransform>();

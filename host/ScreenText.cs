@@ -115,7 +115,7 @@ public static class ScreenText
 		Transform parent = go.transform.parent;
 		if (parent != null && (go.name == "Label" || (parent.GetComponent<ButtonStates>() != null && System.Enum.IsDefined(typeof(ButtonStates.State), go.name))))
 			return parent.name;
-		return go.name;
+		return parent != null && parent.name != "Anchor" && parent.GetComponent<Collider>() != null ? parent.name + "/" + go.name : go.name;
 	}
 
 	static bool IsUnder(Transform t, Transform root)

@@ -244,6 +244,8 @@ public class MenuController : MonoBehaviour {
         server = Utils.FindSceneObject<ServerController>();
 
         player = carCustomization.playerInfo;
+        // The stored (or system) language is the one shown.
+        Localization.instance.currentLanguage = player.GetLanguage().ToString();
 
         qualityUpdater.SetGraphicsQuality(PlayerPrefs.GetFloat("QualityLevel", 1.0f));
 

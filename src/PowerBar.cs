@@ -14,7 +14,7 @@ public class PowerBar : MonoBehaviour
 
 	private float fullWidth;
 
-	void Awake()
+	void Start()
 	{
 		fullWidth = fill.localScale.x;
 	}

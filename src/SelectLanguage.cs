@@ -6,6 +6,8 @@ public class SelectLanguage : MonoBehaviour
 
 	void OnClick()
 	{
+		// Stored first: LocalizeButton and the web services read the language from PlayerConfig.
+		PlayerConfig.instance.SetLanguage(language);
 		// Does nothing until the localization system exists.
 		if (Localization.instance != null)
 		{

@@ -106,18 +106,16 @@ namespace UnityEngine
 			Input.Reset();
 			GUI.Reset();
 			Physics.Reset();
-			Screen.width = 960;
-			Screen.height = 640;
 			Random.rng = new System.Random(12345);
 		}
 
 		// ---- messages ----
 
-		static Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methodCache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			var key = new KeyValuePair<Type, string>(type, name);
+			var key = (type, name);
 			MethodInfo[] found;
 			if (methodCache.TryGetValue(key, out found)) return found;
 			var list = new List<MethodInfo>();
@@ -160,11 +158,18 @@ namespace UnityEngine
 			catch (TargetInvocationException e)
 			{
 				Exception inner = e.InnerException ?? e;
-				Debug.LogError(inner.GetType().Name + ": " + inner.Message + " (in " + mb.GetType().Name + "." + name + ")\n" + inner.StackTrace);
+				Debug.LogError(Describe(inner, mb.GetType().Name + "." + name));
 			}
 			IEnumerator routine = result as IEnumerator;
 			if (routine != null && !returnRoutine) { mb.StartCoroutine(routine); return null; }
 			return result;
+		}
+
+		/// One line: the exception, where it was thrown, and which message or coroutine ran it.
+		static string Describe(Exception e, string during)
+		{
+			string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
+			return e.GetType().Name + ": " + e.Message + " " + at + " (in " + during + ")";
 		}
 
 		internal static void Call(MonoBehaviour mb, string name) { Invoke(mb, name, NoArg); }
@@ -222,6 +227,31 @@ namespace UnityEngine
 				if (c is MonoBehaviour) UpdateState((MonoBehaviour)c);
 			foreach (Transform child in go.tr.children.ToArray())
 				Refresh(child.go);
+		}
+
+		/// As Unity's serializer leaves them: a script's serialized fields (public or [SerializeField]) of string,
+		/// array, list or serializable class types are never null.
+		internal static void FillSerialized(object target, int depth)
+		{
+			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (f.GetValue(target) != null) continue;
+					Type ft = f.FieldType;
+					object v = null;
+					if (ft == typeof(string)) v = "";
+					else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+					else if (depth < 5 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && (ft.Attributes & TypeAttributes.Serializable) != 0
+						&& ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+					{
+						v = Activator.CreateInstance(ft);
+						FillSerialized(v, depth + 1);
+					}
+					if (v != null) f.SetValue(target, v);
+				}
 		}
 
 		// ---- destroy ----
@@ -315,7 +345,7 @@ namespace UnityEngine
 			try { more = c.routine.MoveNext(); }
 			catch (Exception e)
 			{
-				Debug.LogError(e.GetType().Name + ": " + e.Message + " (in coroutine " + c.method + ")\n" + e.StackTrace);
+				Debug.LogError(Describe(e, "coroutine " + c.method));
 				more = false;
 			}
 			if (!more || c.stopped) { c.done = true; return false; }
@@ -463,8 +493,9 @@ namespace UnityEngine
 					if (!go.destroyed && go.tr.par == null && !go.dontDestroy) DestroyNow(go);
 			}
 			BeginBuild();
-			try { sceneBuilders[index](); }
-			finally { suppress--; }
+			bool built = false;
+			try { sceneBuilders[index](); built = true; }
+			finally { suppress--; if (!built) builds.Pop(); }
 			if (!additive)
 			{
 				loadedLevel = index;

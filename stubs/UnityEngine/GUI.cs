@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent, GUIText): nothing is drawn;
 // texts are recorded for the host, and a Button reports the click the host asked for.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,12 +16,14 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 	}
 
+	[Serializable]
 	public class GUIStyleState
 	{
 		public Color textColor = Color.white;
 		public Texture2D background;
 	}
 
+	[Serializable]
 	public sealed class GUIStyle
 	{
 		public int fontSize { get; set; }

@@ -57,6 +57,7 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
+			if (type.Assembly != typeof(GameObject).Assembly) Runtime.FillSerialized(c, 0);
 			comps.Add(c);
 			if (c is MonoBehaviour && !prefab) Runtime.behaviours.Add((MonoBehaviour)c);
 			return c;

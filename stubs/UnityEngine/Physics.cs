@@ -58,6 +58,8 @@ namespace UnityEngine
 		internal bool enabledSelf = true;
 		public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
 		public bool isTrigger { get; set; }
+		/// As in Unity, a collider's rigidbody is the attached one.
+		public new Rigidbody rigidbody { get { return attachedRigidbody; } }
 
 		/// The rigidbody on this object or its nearest ancestor.
 		public Rigidbody attachedRigidbody
@@ -251,7 +253,5 @@ namespace UnityEngine
 			Rigidbody body = self.attachedRigidbody;
 			if (body != null && body.go != self.go) Runtime.Send(body.go, msg, arg);
 		}
-
 	}
-
 }
