@@ -122,19 +122,30 @@ public static class Commands
 		return false;
 	}
 
-	/// The active object NAME with an enabled collider, as NGUI's raycast would hit it.
+	/// The active object NAME with an enabled collider under the UI, as NGUI's raycast would hit it.
 	public static GameObject FindClickable(string name)
 	{
 		GameObject found = null;
 		foreach (GameObject go in Engine.AllObjects)
 		{
-			if (go.name != name || !go.activeInHierarchy)
-				continue;
-			Collider c = go.GetComponent<Collider>();
-			if (c != null && c.enabled)
+			if (go.name == name && IsClickable(go))
 				found = go;	// the latest made wins: a message opened last lies on top
 		}
 		return found;
+	}
+
+	/// A widget NGUI's event camera can hit: active, an enabled collider, under the UI root or camera.
+	public static bool IsClickable(GameObject go)
+	{
+		Collider c = go.GetComponent<Collider>();
+		if (!go.activeInHierarchy || c == null || !c.enabled || go.name == "Anchor")
+			return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			if (t.GetComponent<UIRoot>() != null || t.GetComponent<UICamera>() != null)
+				return true;
+		}
+		return false;
 	}
 
 	static bool Deliver(string name, string message, object arg, TextWriter output)

@@ -85,12 +85,13 @@ public static class MenuScene
 
 	// ---------------------------------------------------------------- the car data
 
+	/// A model asset (a prefab): a child with a renderer for each material name, as the car code looks them up.
 	static GameObject Model(string name, params string[] materials)
 	{
 		GameObject go = B.Object(name);
 		foreach (string m in materials)
 			B.Object(m, go.transform).AddComponent<MeshRenderer>().sharedMaterial = new Material(m) { name = m };
-		return go;
+		return Engine.MakePrefab(go);
 	}
 
 	static T Item<T>(int price, int style, int milestone) where T : CarUpgrades.BuyableItem, new()
@@ -434,7 +435,11 @@ public static class MenuScene
 		Switch(garage, m.page["Garage"]);
 
 		Transform top = mc.mainTopButtons.transform;
-		Switch(Button("SignInButton", top, "NavSignIn"), mc.loginPage, Cond.NotLoggedIn);
+		// Signing in is for the career: the mode is set on the way.
+		GameObject signIn = Button("SignInButton", top, "NavSignIn");
+		signIn.AddComponent<SetPlayMode>().mode = MenuController.PlayMode.Career;
+		signIn.AddComponent<SetLabels>();
+		Switch(signIn, mc.loginPage, Cond.NotLoggedIn);
 		Switch(Button("SettingsButton", top, "NavSettings"), m.page["Settings"]);
 		ShowMessage help = Button("HelpButton", top, "NavHelp").AddComponent<ShowMessage>();
 		help.title = "MsgHelpTitle";
@@ -782,6 +787,8 @@ public static class MenuScene
 		QualityUpdater quality = mc.qualityUpdater = sliderObject.AddComponent<QualityUpdater>();
 		quality.slider = slider;
 		quality.controlBar = qualityBar;
+		slider.eventReceiver = sliderObject;
+		slider.functionName = "SetGraphicsQuality";
 
 		GameObject signout = Button("SignoutButton", settings, "NavSignOut");
 		mc.signoutButton = States(signout, State.Normal, State.Locked);

@@ -310,6 +310,7 @@ public static class RaceScene
 	{
 		GameObject main = Build.Object("Main");
 		Transform panels = At(Build.Object("UI", main.transform), new Vector3(0, -500, 0)).transform;
+		panels.gameObject.AddComponent<UIRoot>();
 
 		GameObject menu = Build.Object("PauseMenu", panels);
 		StateController states = menu.AddComponent<StateController>();

@@ -77,8 +77,7 @@ public static class ScreenText
 		Section(output, "messages", open);
 		Section(output, "gui", Engine.guiTexts.Select(t => t.Replace("\n", " / ")).ToList());
 
-		List<string> clickable = live.Where(go => go.name != "Anchor" && go.GetComponent<Collider>() != null && go.GetComponent<Collider>().enabled)
-			.Select(go => go.name).Distinct().ToList();
+		List<string> clickable = live.Where(Commands.IsClickable).Select(go => go.name).Distinct().ToList();
 		output.WriteLine("clickable: " + string.Join(", ", clickable));
 		if (Commands.InputBlocked())
 			output.WriteLine("(input blocked: a page transition is running)");

@@ -19,11 +19,13 @@ using UnityEngine;
 ///   GameObject go = game.Object("Name");     // the active scene object of that name, or null
 ///
 /// Settings (GAME_SERVER, FACEBOOK_USER) are read from the environment as the host reads them; set them before
-/// constructing the harness. Dispose deletes the PlayerPrefs file.
+/// constructing the harness. Dispose deletes the PlayerPrefs file and puts the previous PLAYERPREFS_FILE back.
 /// </summary>
 public class HostHarness : IDisposable
 {
 	public readonly string prefsFile = Path.Combine(Path.GetTempPath(), "host-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+
+	readonly string previousPrefsFile = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
 
 	public HostHarness(string scene = "Menu")
 	{
@@ -74,6 +76,8 @@ public class HostHarness : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", previousPrefsFile);
+		PlayerPrefs.Reload();
 		File.Delete(prefsFile);
 	}
 

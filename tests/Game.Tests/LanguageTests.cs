@@ -29,7 +29,6 @@ public class LanguageTests
 			using (HostHarness game = new HostHarness())
 			{
 				// A fresh install shows the device's language.
-				var f = typeof(CarCustomization).GetField("updateUpgradeDelegates", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic); System.Console.WriteLine("DBG " + f.GetValue(null) + " " + (typeof(CarCustomization).TypeInitializer != null));
 				Assert.Contains("title: Menu principal\n", game.Screen());
 				game.Do("click SettingsButton");
 				Shows(game, PlayerConfig.Language.French, "Réglages", "Anglais");

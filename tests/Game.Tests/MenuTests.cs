@@ -94,9 +94,13 @@ public class MenuTests
 			menu.SetPlayMode(MenuController.PlayMode.Career);
 			Assert.True(states.ShouldDisplayPage(StateController.DisplayCondition.CareerMode));
 
-			states.SwitchNextPage(menu.country);
-			states.SwitchNextPage(menu.stage);
-			states.SwitchNextPage(menu.minigames);
+			// Pages slide (the Anchor blocks input meanwhile), so each switch is let finish, as a player's clicks are.
+			foreach (Page page in new[] { menu.country, menu.stage, menu.minigames })
+			{
+				states.SwitchNextPage(page);
+				Assert.True(Commands.InputBlocked());
+				Commands.Settle();
+			}
 			Assert.Equal(new List<Page> { menu.mainPage, menu.country, menu.stage }, states.backPages);
 			// Switching to a page on the stack returns to it, dropping the pages above.
 			states.SwitchNextPage(menu.country);
@@ -111,9 +115,10 @@ public class MenuTests
 			states.GoBack();
 			states.GoBack();
 			Assert.Same(menu.mainPage, states.currentPage);
+			Commands.Settle();
+			Assert.False(menu.country.gameObject.activeSelf);
 			Assert.Equal(defaults, states.defaultBacks);
 			Assert.Empty(states.backPages);
-			Commands.Settle();
 			Assert.Contains("title: Main menu", game.Screen());
 		}
 	}

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,10 +51,25 @@ public class RaceTests
 			game.Do("click StartButton");
 			Engine.Run(1.5f);
 			Assert.False(loading.gameObject.activeSelf);
-			Assert.True(game.Find<InGameUIController>().CanShowInGameUI());
+			// The first race shows the driving tutorial; three taps close it.
+			InGameUIController ui = game.Find<InGameUIController>();
+			Assert.False(ui.CanShowInGameUI());
+			Assert.Contains("Page1: Hold the right edge", game.Screen());
+			for (int i = 0; i < 3; i++)
+			{
+				game.Do("press Swipe down");
+				game.Do("press Swipe up");
+			}
+			Assert.False(ui.drivingTutorial.activeSelf);
+			Assert.True(ui.CanShowInGameUI());
+		}
+	}
 
-			// StartLevel's grid (the menu's "All levels") starts any environment and layout.
-			game.Restart();
+	[Fact]
+	public void Job16_StartLevelGridStartsAnyEnvironmentAndLayout()
+	{
+		using (HostHarness game = new HostHarness())
+		{
 			foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton", "SelectCarButton", "DebugLevelsButton" })
 				game.Do("click " + click);
 			Assert.Contains("Jeddah / Reg2", game.Screen());
@@ -182,6 +199,162 @@ public class RaceTests
 			Assert.True(car.raceFinished);
 			Assert.False(car.accPressed);
 			Assert.Equal(0f, car.rigidbody.velocity.magnitude);
+		}
+	}
+
+	/// From the menu as a player: Practice in Egypt, Donut, the first car, Play, Start, the driving tutorial, the countdown.
+	static CarWheelControl MenuRace(HostHarness game)
+	{
+		foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton", "SelectCarButton", "PlayButton", "StartButton" })
+			game.Do("click " + click);
+		Engine.Run(1.5f);
+		for (int i = 0; i < 3; i++)
+		{
+			game.Do("press Swipe down");
+			game.Do("press Swipe up");
+		}
+		Engine.Run(3.5f);
+		return game.Find<CarWheelControl>();
+	}
+
+	/// Steers along the race line as a player would (tilt aims the motion at the line a few metres ahead) on the
+	/// throttle; with drift, a handbrake kick starts a drift in the mini-game section. Runs until done() or the finish.
+	static void AutoDrive(HostHarness game, CarWheelControl car, bool drift, Func<bool> done)
+	{
+		FollowTheLine line = game.Find<FollowTheLine>();
+		bool handbrake = false;
+		game.Do("touch 1 900 100");
+		for (int frame = 0; frame < 3000 && !car.raceFinished && !done(); frame++)
+		{
+			Vector3 p = car.transform.position;
+			p.y = 0;
+			int near = 0;
+			for (int i = 1; i < line.points.Count; i++)
+				if ((line.points[i] - p).sqrMagnitude < (line.points[near] - p).sqrMagnitude)
+					near = i;
+			Vector3 ahead = line.points[Mathf.Min(near + 8, line.points.Count - 1)] - p;
+			Vector3 v = car.rigidbody.velocity.magnitude > 1f ? car.rigidbody.velocity : car.transform.forward;
+			float error = Mathf.Repeat((Mathf.Atan2(ahead.x, ahead.z) - Mathf.Atan2(v.x, v.z)) * Mathf.Rad2Deg + 180f, 360f) - 180f;
+			bool kick = drift && line.IsInMinigame && !car.isDrifting && v.magnitude > 8f;
+			if (kick != handbrake)
+				game.Do(kick ? "touch 2 700 100" : "untouch 2");
+			handbrake = kick;
+			game.Do("tilt " + (Mathf.Clamp(error / 30f, -1f, 1f) * 0.5f).ToString(CultureInfo.InvariantCulture));
+		}
+	}
+
+	[Fact]
+	public void Job19_DriftingAlongTheLineScores_ClippingSpeedTrapAndPopups()
+	{
+		CarWheelControl car;
+		using (HostHarness game = Race(out car))
+		{
+			Engine.Run(3.5f);
+			ScoreCalculator scores = game.Find<ScoreCalculator>();
+			AutoDrive(game, car, true, () => scores.publicPoints > 40);
+			Assert.True(car.isDrifting);
+			Assert.True(game.Find<FollowTheLine>().IsInMinigame);
+			Assert.True(scores.IsCalculatingPoints());
+			// The running drift shows over the car and in the score at the top right.
+			Assert.NotNull(game.Object("ScoreText(Clone)"));
+			Assert.Contains(Engine.guiTexts, t => t == Mathf.FloorToInt(scores.publicPoints).ToString("n0", CultureInfo.InvariantCulture));
+			// Close to the clipping line: the distance marker shows.
+			Assert.True(car.GetComponent<DistanceCounter>().nearestDistance < ScoreCalculator.kMaxClippingDistance);
+			Assert.True(car.GetComponent<DistanceCounter>().distanceIndicator.gameObject.activeSelf);
+
+			AutoDrive(game, car, true, () => false);
+			Assert.True(car.raceFinished);
+			Assert.True(RaceResults.driftPoints > 40);
+			Assert.True(RaceResults.speedTrapPoints > 0);
+			Assert.True(RaceResults.clipFrontPoints + RaceResults.clipRearPoints > 0);
+			Assert.StartsWith("Speed: ", game.Object("SpeedTrapText").GetComponent<TextMesh>().text);
+			Assert.Equal((int)(RaceResults.totalPoints * 0.7f), RaceResults.cashEarned);
+		}
+	}
+
+	[Fact]
+	public void Job19_HittingAConeCostsTheRunningDrift()
+	{
+		CarWheelControl car;
+		using (HostHarness game = Race(out car))
+		{
+			Engine.Run(3.5f);
+			ScoreCalculator scores = game.Find<ScoreCalculator>();
+			AutoDrive(game, car, true, () => scores.publicPoints > 20);
+			float speed = car.rigidbody.velocity.magnitude;
+			GameObject cone = game.Object("traffic_cone");
+			cone.transform.position = car.transform.position + car.rigidbody.velocity * 0.03f;
+			Engine.Step();
+			Engine.Step();
+			// The cone's penalty is more than the running drift: all of it is lost (banked points stay).
+			Assert.Equal(0f, scores.publicPoints);
+			Assert.False(scores.IsCalculatingPoints());
+			Assert.True(car.rigidbody.velocity.magnitude < speed * 0.9f);
+		}
+	}
+
+	[Fact]
+	public void Job20_PauseStopsTime_ResumeRestartExit()
+	{
+		using (HostHarness game = new HostHarness())
+		{
+			CarWheelControl car = MenuRace(game);
+			InGameUIController ui = game.Find<InGameUIController>();
+			game.Do("touch 1 900 100");
+			Engine.Run(1f);
+
+			// The Menu key: the pause page, time stopped, the car stands.
+			string screen = game.Do("key Menu") + game.Screen();
+			Assert.Contains("page: PausePage", screen);
+			Assert.Equal(0f, Time.timeScale);
+			Vector3 at = car.transform.position;
+			Engine.Run(1f);
+			Assert.Equal(at, car.transform.position);
+			Assert.Contains("page: InGamePage", game.Do("key Escape") + game.Screen());
+			Assert.Equal(1f, Time.timeScale);
+			Engine.Run(0.5f);
+			Assert.NotEqual(at, car.transform.position);
+
+			// The pause button (top right) and the app going to the background pause too; Resume goes back.
+			game.Do("touch 4 877 558");
+			game.Do("untouch 4");
+			Assert.Contains("page: PausePage", game.Screen());
+			Assert.Contains("page: InGamePage", game.Do("click ResumeButton") + game.Screen());
+			game.Do("pause");
+			Assert.Equal(0f, Time.timeScale);
+			game.Do("resume");
+			Assert.Contains("page: PausePage", game.Screen());
+
+			// Restart loads the race again behind the loading screen; Exit goes back to the menu.
+			game.Do("click RestartButton");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Contains("StartButton", game.Screen());
+			Assert.NotSame(car, game.Find<CarWheelControl>());
+			car = game.Find<CarWheelControl>();
+			Assert.Equal(new Vector3(0, 0.5f, 0), car.transform.position);
+			game.Do("click StartButton");
+			Engine.Run(5f);
+			game.Do("key Menu");
+			game.Do("click ExitButton");
+			Engine.Run(1f);
+			Assert.Contains("scene: Menu", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void Job21_FinishShowsTheResultsInTheMenu_CashAddedToCredits()
+	{
+		using (HostHarness game = new HostHarness())
+		{
+			CarWheelControl car = MenuRace(game);
+			AutoDrive(game, car, true, () => false);
+			Assert.True(car.raceFinished);
+			Engine.Run(3f);
+			string screen = game.Screen();
+			Assert.Contains("scene: Menu", screen);
+			Assert.Contains("page: Results", screen);
+			Assert.True(RaceResults.totalPoints > 0);
+			Assert.Contains("Credits: " + (100000 + RaceResults.cashEarned), screen);
 		}
 	}
 
