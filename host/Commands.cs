@@ -44,7 +44,8 @@ public static class Commands
 					output.WriteLine("unknown key: " + rest);
 				break;
 			case "gui":
-				Engine.ClickGUI(rest);
+				// `screen` prints a two-line button text with " / " between the lines.
+				Engine.ClickGUI(Engine.guiTexts.Contains(rest) ? rest : rest.Replace(" / ", "\n"));
 				Settle();
 				break;
 			case "touch":
@@ -156,6 +157,9 @@ public static class Commands
 			return false;
 		}
 		GameObject go = FindClickable(name);
+		// A touch on no widget goes to NGUI's fall-through object (the garage car's turntable).
+		if (go == null && UICamera.fallThrough != null && UICamera.fallThrough.name == name && UICamera.fallThrough.activeInHierarchy)
+			go = UICamera.fallThrough;
 		if (go == null)
 		{
 			output.WriteLine("nothing to click named '" + name + "' on the screen");
@@ -176,10 +180,20 @@ public static class Commands
 	static void Type(string name, string text, TextWriter output)
 	{
 		UIInput input = null;
+		UISlider slider = null;
 		foreach (GameObject go in Engine.AllObjects)
 		{
 			if (go.name == name && go.activeInHierarchy && go.GetComponent<UIInput>() != null)
 				input = go.GetComponent<UIInput>();
+			if (go.name == name && go.activeInHierarchy && go.GetComponent<UISlider>() != null)
+				slider = go.GetComponent<UISlider>();
+		}
+		// A slider is dragged to the value (0..1).
+		if (input == null && slider != null)
+		{
+			slider.sliderValue = float.Parse(text, CultureInfo.InvariantCulture);
+			Engine.Step();
+			return;
 		}
 		if (input == null)
 		{

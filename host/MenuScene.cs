@@ -124,6 +124,7 @@ public static class MenuScene
 		{
 			CarUpgrades.Car car = Item<CarUpgrades.Car>(carPrices[i], 1 + i, i == 2 ? 1 : 0);
 			car.name = carNames[i];
+			car.thumbTex.name = car.name;	// the car's logo on the car select page
 			car.performancePower = 0.3f + 0.1f * i;
 			car.performanceHandling = 0.4f;
 			car.performanceBreaks = 0.3f + 0.05f * i;
@@ -138,7 +139,7 @@ public static class MenuScene
 		u.rims = new CarUpgrades.ModelUpgrade[2];
 		for (int i = 0; i < u.rims.Length; i++)
 		{
-			u.rims[i] = Item<CarUpgrades.ModelUpgrade>(i * 6000, 1, 0);
+			u.rims[i] = Item<CarUpgrades.ModelUpgrade>(i * 6000, 1 + i, 0);
 			u.rims[i].model = Model("Rim" + i, "rim_" + i);
 		}
 		// One spoiler per car (their own, index = car index), then shared ones; a null model means none.
@@ -593,16 +594,20 @@ public static class MenuScene
 		// Garage: every car, buy it, customize it.
 		Transform garage = m.page["Garage"].transform;
 		CarView(garage, carCamera, rotator);
-		Button("PrevCarButton", garage, "NavPrev").AddComponent<SelectNextCar>().direction = SelectNextCar.ChangeDirection.Prev;
-		Button("NextCarButton", garage, "NavNext").AddComponent<SelectNextCar>().direction = SelectNextCar.ChangeDirection.Next;
 		GameObject garageState = B.Object("CarGarageState", garage);
 		mc.carGarageUIState = States(garageState, State.Normal, State.Buyable, State.Locked);
 		mc.carPriceGarageLabel = Label("CarGaragePrice", garageState.transform, "");
-		GameObject buy = Button("BuyCarButton", garage, "NavBuy");
+		// The buy button shows only for a buyable car; browsing marks it locked when the credits fall short.
+		GameObject buy = Button("BuyCarButton", garageState.transform.Find("Buyable"), "NavBuy");
 		buy.AddComponent<CarBuyButton>();
-		buy.AddComponent<SetBuyButtonState>().button = States(buy, State.Normal, State.Locked);
+		ButtonStates buyStates = States(buy, State.Normal, State.Locked);
+		GameObject prev = Button("PrevCarButton", garage, "NavPrev"), next = Button("NextCarButton", garage, "NavNext");
+		prev.AddComponent<SelectNextCar>().direction = SelectNextCar.ChangeDirection.Prev;
+		next.AddComponent<SelectNextCar>().direction = SelectNextCar.ChangeDirection.Next;
 		Switch(Button("CustomizeButton", garage, "NavCustomize"), m.page["Customize"]);
-		Button("UnlockAllButton", garage, "NavUnlockAll").AddComponent<UnlockAllButton>();
+		GameObject unlock = Button("UnlockAllButton", garage, "NavUnlockAll");
+		unlock.AddComponent<UnlockAllButton>();
+		prev.AddComponent<SetBuyButtonState>().button = next.AddComponent<SetBuyButtonState>().button = unlock.AddComponent<SetBuyButtonState>().button = buyStates;
 
 		// Customize: one panel a kind of upgrade, its buttons made from the template.
 		Transform customize = m.page["Customize"].transform;

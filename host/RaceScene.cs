@@ -349,6 +349,7 @@ public static class RaceScene
 		GameObject loading = ui.endGameLoadingScreen = Build.Object("EndGameLoading", panels);
 		loading.AddComponent<UIPanel>();
 		Build.Label("Label", loading.transform, "LOADING...");
+		Build.Object("Spinner", loading.transform).AddComponent<ProgressIndicator>();
 
 		ScoreCalculator scores = Build.Child<ScoreCalculator>("Scores", main.transform);
 		scores.scoreTextPrefab = Prefab("ScoreText", () => ScoreText("ScoreText", true));
@@ -409,10 +410,8 @@ public static class RaceScene
 		car.AddComponent<Rigidbody>();
 		car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1f, 4f);
 
-		// First in the hierarchy, so CarVisualizer finds the rear lights before any other renderer.
-		GameObject lights = Build.Object("RearLights", car.transform);
-		Material lightsNormal = NamedMaterial("RearLights"), lightsActive = NamedMaterial("RearLightsActive");
-		lights.AddComponent<MeshRenderer>().sharedMaterial = lightsNormal;
+		// CarVisualizer finds the car model's rear lights by their material's name.
+		Material lightsNormal = NamedMaterial("rear_lights"), lightsActive = NamedMaterial("rear_lights_active");
 		BoxCollider named = Build.Object("Car", car.transform).AddComponent<BoxCollider>();
 		named.size = new Vector3(1.8f, 1f, 4f);
 		named.isTrigger = true;	// collisions come once, through the root's collider
@@ -443,7 +442,9 @@ public static class RaceScene
 
 		GameObject particles = Build.Object("DriftParticles", car.transform);
 		particles.AddComponent<ParticleSystem>();
-		particles.AddComponent<CarParticles>().colors = new[] { Color.white, Color.yellow, new Color(1, 0.5f, 0), Color.red };
+		CarParticles spray = particles.AddComponent<CarParticles>();
+		spray.colors = new[] { Color.white, Color.yellow, new Color(1, 0.5f, 0), Color.red };
+		spray.minEmissionRate = 20;
 
 		CarWheelControl control = car.AddComponent<CarWheelControl>();
 		control.frontLeft = wheels[0];

@@ -19,6 +19,11 @@ public static class ScreenText
 			output.WriteLine("title: " + Text(menu.titleLabel));
 			output.WriteLine("subtitle: " + Text(menu.subtitleLabel));
 		}
+		// In a race: the score and the car's speed.
+		ScoreCalculator score = Find<ScoreCalculator>(live);
+		CarWheelControl car = Find<CarWheelControl>(live);
+		if (score != null && car != null)
+			output.WriteLine("race: score " + (int)score.publicPoints + "   speed " + (int)(car.rigidbody.velocity.magnitude * 3.6f) + " km/h" + (car.isDrifting ? "   drifting" : string.Empty));
 
 		// Messages: queued ones that are open, and the loading page.
 		List<GameObject> messages = new List<GameObject>();
@@ -58,6 +63,16 @@ public static class ScreenText
 				pageLabels.Add(line);
 			else
 				otherLabels.Add(line);
+		}
+		// Bars (PowerBar) show their fill value, textures with a name (a car logo) that name.
+		foreach (GameObject go in live)
+		{
+			PowerBar bar = go.GetComponent<PowerBar>();
+			UITexture tex = go.GetComponent<UITexture>();
+			string shown = bar != null ? "[bar " + bar.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]"
+				: tex != null && tex.mainTexture != null && !string.IsNullOrEmpty(tex.mainTexture.name) ? "[" + tex.mainTexture.name + "]" : null;
+			if (shown != null)
+				(current != null && IsUnder(go.transform, current.transform) ? pageLabels : otherLabels).Add(go.name + ": " + shown);
 		}
 		Section(output, "page labels", pageLabels);
 		Section(output, "other labels", otherLabels);

@@ -78,17 +78,17 @@ public class CarWheelControl : MonoBehaviour
 		carAudio = Utils.FindSceneObject<CarAudio>();
 	}
 
-	public Rect ThrottleRect()
+	Rect ThrottleRect()
 	{
 		return new Rect(Screen.width * 0.8f, Screen.height * 0.6f, Screen.width * 0.2f, Screen.height * 0.4f);
 	}
 
-	public Rect HandbrakeRect()
+	Rect HandbrakeRect()
 	{
 		return new Rect(Screen.width * 0.6f, Screen.height * 0.6f, Screen.width * 0.2f, Screen.height * 0.4f);
 	}
 
-	public Rect BrakeRect()
+	Rect BrakeRect()
 	{
 		return new Rect(0f, Screen.height * 0.6f, Screen.width * 0.2f, Screen.height * 0.4f);
 	}

@@ -138,6 +138,7 @@ public class FacebookScripts : MonoBehaviour
         Debug.Log("FB Login failed: " + error);
 
         server.FinalizeCancelled(userCancel: false, ignoreErrorPage: false);
+        isPosting = false;
 
         GameObject obj = GameObject.Find("Anchor");
         obj.collider.enabled = false;

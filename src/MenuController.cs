@@ -477,7 +477,7 @@ public class MenuController : MonoBehaviour {
             string msg = string.Format(LocalizationUtils.TournamentWelcomeText);
             // The welcome message does not replace the career tutorial when that is the country
             // page's pending extra page.
-            if( country != null && country.extraPage != null && country.extraPage.gameObject != null && country.extraPage.gameObject != tutorialCareer )
+            if( country != null && (country.extraPage == null || country.extraPage.gameObject != tutorialCareer) )
             {
                 country.extraPage = NewMessage(title, msg, false); //show on country page
             }
