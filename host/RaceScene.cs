@@ -324,6 +324,8 @@ public static class RaceScene
 		quality.slider = Build.Child<UISlider>("QualitySlider", quality.transform);
 		quality.controlBar = Build.Child<PowerBar>("QualityBar", quality.transform);
 		quality.controlBar.fill = Build.Object("Fill", quality.controlBar.transform).transform;
+		quality.slider.eventReceiver = quality.gameObject;
+		quality.slider.functionName = "SetGraphicsQuality";
 
 		SwitchPage toPause = main.AddComponent<SwitchPage>();
 		toPause.nextPage = pause;
