@@ -123,6 +123,26 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Equal(3, menu.GetTournamentStage());
 	}
 
+	/// Job 6's end: a bonus contest that ran out while the player raced shows the end message on the results page.
+	[Fact]
+	public void Job6_EndedTournamentShowsTheEndMessage()
+	{
+		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=20");
+		SignIn("Eve", "eve@example.com");
+		game.Do("key Escape");
+		game.Do("key Escape");
+		game.Do("click BonusButton");
+		RaceResults.playMode = MenuController.PlayMode.Bonus;
+		RaceResults.totalPoints = 500;
+		MenuController.raceResults = new RaceResults();
+		MenuController.showResultsOnStart = true;
+		Application.LoadLevel("Menu");
+		Commands.Settle();
+		game.Do("wait 20");
+		game.Do("click CrowdButton");
+		Assert.Contains("Title: " + LocalizationUtils.TournamentEnded, game.Screen());
+	}
+
 	[Fact]
 	public void Job7_LeaderboardListsInOrder_FourAPageWrapping_OwnEntryHighlighted()
 	{
