@@ -13,7 +13,6 @@ namespace UnityEngine
 		Spanish = 34, Swedish = 35, Thai = 36, Turkish = 37, Ukrainian = 38, Vietnamese = 39, Unknown = 40
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
 	public sealed class Application
@@ -21,15 +20,7 @@ namespace UnityEngine
 		/// The device language; the host or a test may set it (English by default).
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isLoadingLevel { get { return Runtime.pendingLoads.Count > 0; } }
-		public static int loadedLevel { get { return Runtime.loadedLevel; } }
 		public static string loadedLevelName { get { return Runtime.loadedLevelName; } }
-		public static int levelCount { get { return Runtime.sceneNames.Count; } }
-		public static string persistentDataPath { get { return Environment.CurrentDirectory; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		/// URLs the game asked the system to open, newest last.
 		public static System.Collections.Generic.List<string> openedURLs = new System.Collections.Generic.List<string>();
 
@@ -44,17 +35,14 @@ namespace UnityEngine
 			openedURLs.Add(url);
 			Console.Out.WriteLine("OpenURL: " + url);
 		}
-		public static void Quit() { Console.Out.WriteLine("Application.Quit"); }
 	}
 
 	public sealed class Time
 	{
 		public static float time { get { return (float)(Runtime.inFixed ? Runtime.fixedTime : Runtime.time); } }
 		public static float deltaTime { get { return Runtime.inFixed ? Runtime.fixedDeltaTime : Runtime.deltaTime; } }
-		public static float fixedTime { get { return (float)Runtime.fixedTime; } }
-		public static float fixedDeltaTime { get { return Runtime.fixedDeltaTime; } set { Runtime.fixedDeltaTime = value; } }
+		public static float fixedDeltaTime { get { return Runtime.fixedDeltaTime; } }
 		public static float realtimeSinceStartup { get { return (float)Runtime.realtime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale { get { return Runtime.timeScale; } set { Runtime.timeScale = value; } }
 		public static int frameCount { get { return Runtime.frameCount; } }
 	}
@@ -63,15 +51,7 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 960;
 		public static int height { get; set; } = 640;
-		public static float dpi { get { return 160f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
-	}
-
-	public sealed class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	/// One line a message on standard output, with its level.
@@ -83,18 +63,10 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("Log", message); }
-		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
 		public static void LogError(object message, Object context) { Write("Error", message); }
-		public static void LogException(Exception exception) { Write("Exception", exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 }

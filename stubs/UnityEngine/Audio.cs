@@ -8,7 +8,6 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -16,8 +15,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public AudioRolloffMode rolloffMode { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; }
-		public bool mute { get; set; }
 		public float minDistance { get; set; }
 		public float maxDistance { get; set; }
 		public float pitch { get; set; }
@@ -26,19 +23,16 @@ namespace UnityEngine
 		/// Every one-shot played, newest last.
 		[NonSerialized] internal List<AudioClip> oneShots = new List<AudioClip>();
 
-		public AudioSource() { volume = 1f; pitch = 1f; minDistance = 1f; maxDistance = 500f; playOnAwake = true; }
+		public AudioSource() { volume = 1f; pitch = 1f; minDistance = 1f; maxDistance = 500f; }
 
 		public bool isPlaying { get { return playing && clip != null && enabled && go.activeInHierarchy; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add(clip); }
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume { get; set; }
-		public static bool pause { get; set; }
 	}
 }

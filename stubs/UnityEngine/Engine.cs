@@ -33,7 +33,6 @@ namespace UnityEngine
 			double end = Runtime.realtime + seconds - FrameTime * 0.5;
 			while (Runtime.realtime < end) Runtime.Step();
 		}
-		public static int frameCount { get { return Runtime.frameCount; } }
 
 		public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
 		public static void Touch(int fingerId, Vector2 pos) { Input.SetTouch(fingerId, pos); }
@@ -68,8 +67,6 @@ namespace UnityEngine
 
 	internal static class Runtime
 	{
-		internal class Invocation { public string method; public double at; public float repeat; }
-
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
@@ -173,7 +170,6 @@ namespace UnityEngine
 		}
 
 		internal static void Call(MonoBehaviour mb, string name) { Invoke(mb, name, NoArg); }
-		internal static void Call(MonoBehaviour mb, string name, object arg) { Invoke(mb, name, arg); }
 
 		/// SendMessage: every MonoBehaviour on an active object that has the method; true when one had it.
 		internal static bool Send(GameObject go, string name, object arg)
@@ -229,7 +225,7 @@ namespace UnityEngine
 				Refresh(child.go);
 		}
 
-		/// As Unity's serializer leaves them: a script's serialized fields (public or [SerializeField]) of string,
+		/// As Unity's serializer leaves them: a script's serialized (public) fields of string,
 		/// array, list or serializable class types are never null.
 		internal static void FillSerialized(object target, int depth)
 		{
@@ -237,7 +233,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!f.IsPublic) continue;
 					if (f.GetValue(target) != null) continue;
 					Type ft = f.FieldType;
 					object v = null;
@@ -305,7 +301,6 @@ namespace UnityEngine
 			if (mb != null)
 			{
 				mb.StopAllCoroutines();
-				mb.invokes.Clear();
 				if (mb.awoken) Call(mb, "OnDestroy");
 				behaviours.Remove(mb);
 			}
@@ -387,20 +382,6 @@ namespace UnityEngine
 					if (w.wait == c && !w.stopped && !w.done && !Advance(w)) Finished(w);
 		}
 
-		static void RunInvokes()
-		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-			{
-				if (mb.invokes.Count == 0 || mb.destroyed || !mb.go.activeInHierarchy) continue;
-				foreach (Invocation i in mb.invokes.ToArray())
-				{
-					if (time < i.at - 1e-6 || !mb.invokes.Contains(i)) continue;
-					if (i.repeat > 0f) i.at += i.repeat; else mb.invokes.Remove(i);
-					Call(mb, i.method);
-				}
-			}
-		}
-
 		// ---- frame ----
 
 		static void Each(string method, bool needStarted)
@@ -440,7 +421,6 @@ namespace UnityEngine
 			}
 			StartPending();
 			Each("Update", true);
-			RunInvokes();
 			RunCoroutines();
 			Each("LateUpdate", true);
 			foreach (MonoBehaviour mb in behaviours.ToArray())

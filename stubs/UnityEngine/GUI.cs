@@ -6,13 +6,10 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
 
 	public class GUIContent
 	{
 		public string text;
-		public Texture image;
-		public GUIContent() { text = ""; }
 		public GUIContent(string text) { this.text = text; }
 	}
 
@@ -20,7 +17,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor = Color.white;
-		public Texture2D background;
 	}
 
 	[Serializable]
@@ -28,11 +24,9 @@ namespace UnityEngine
 	{
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
 		public GUIStyleState normal = new GUIStyleState();
 
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; normal.textColor = other.normal.textColor; }
 
 		/// Plain text metrics: half the font size a character, 1.2 lines high (font size 0 means 14).
 		public Vector2 CalcSize(GUIContent content)
@@ -87,11 +81,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Record(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record(text); }
-		public static void Label(Rect position, GUIContent content) { Record(content.text); }
-		public static void Box(Rect position, string text) { Record(text); }
-		public static void Box(Rect position, string text, GUIStyle style) { Record(text); }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 
 		public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style)
@@ -103,8 +93,6 @@ namespace UnityEngine
 		}
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
-		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
-		public static bool Toggle(Rect position, bool value, string text) { Record(text); return value; }
 	}
 
 	public class GUIElement : Behaviour { }
@@ -112,6 +100,5 @@ namespace UnityEngine
 	public sealed class GUIText : GUIElement
 	{
 		public string text { get; set; }
-		public Color color { get; set; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -33,15 +32,10 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public bool activeSelf { get { return activeSelf_; } }
 		public bool activeInHierarchy { get { return activeSelf_ && (tr.par == null || tr.par.go.activeInHierarchy); } }
-		[Obsolete("Use activeSelf, activeInHierarchy or SetActive")]
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -49,8 +43,6 @@ namespace UnityEngine
 			activeSelf_ = value;
 			Runtime.Refresh(this);
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		/// Adds a component without running its lifecycle (used by construction and cloning).
 		internal Component AddRaw(Type type)
@@ -76,12 +68,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in comps)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps)
-				if (!c.destroyed && c.GetType().Name == type) return c;
 			return null;
 		}
 		public T[] GetComponents<T>() where T : Component { return (T[])GetComponents(typeof(T)); }
@@ -127,22 +113,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Runtime.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (Component c in GetComponentsInChildren(typeof(Transform)))
-				any |= Runtime.Send(c.go, methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		/// First active object with that name (or "a/b" path from a root).

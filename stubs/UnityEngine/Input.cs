@@ -23,18 +23,14 @@ namespace UnityEngine
 		internal Vector2 pos, delta;
 		internal TouchPhase ph;
 
-		public int fingerId { get { return id; } }
 		public Vector2 position { get { return pos; } }
-		public Vector2 deltaPosition { get { return delta; } }
 		public TouchPhase phase { get { return ph; } }
-		public int tapCount { get { return 1; } }
-		public float deltaTime { get { return Time.deltaTime; } }
 	}
 
 	public sealed class Input
 	{
 		internal static List<KeyCode> pendingKeys = new List<KeyCode>();
-		static List<KeyCode> down = new List<KeyCode>(), up = new List<KeyCode>();
+		static List<KeyCode> down = new List<KeyCode>();
 		static List<Touch> current = new List<Touch>();
 		static Dictionary<int, Vector2> held = new Dictionary<int, Vector2>();
 		static HashSet<int> released = new HashSet<int>();
@@ -42,7 +38,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			pendingKeys.Clear(); down.Clear(); up.Clear(); current.Clear(); held.Clear(); released.Clear();
+			pendingKeys.Clear(); down.Clear(); current.Clear(); held.Clear(); released.Clear();
 			lastMouse = Vector3.zero;
 			Engine.acceleration = Vector3.zero;
 		}
@@ -53,7 +49,6 @@ namespace UnityEngine
 		/// Turns what the host set into this frame's keys and touch phases.
 		internal static void BeginFrame()
 		{
-			up = down;
 			down = new List<KeyCode>(pendingKeys);
 			pendingKeys.Clear();
 			var next = new List<Touch>();
@@ -81,19 +76,10 @@ namespace UnityEngine
 		}
 
 		public static Touch[] touches { get { return current.ToArray(); } }
-		public static int touchCount { get { return current.Count; } }
-		public static Touch GetTouch(int index) { return current[index]; }
-		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 acceleration { get { return Engine.acceleration; } }
 
 		public static Vector3 mousePosition { get { return lastMouse; } }
-		public static bool GetMouseButton(int button) { return button == 0 && current.Count > 0 && current[0].ph != TouchPhase.Ended; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && current.Count > 0 && current[0].ph == TouchPhase.Began; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && current.Count > 0 && current[0].ph == TouchPhase.Ended; }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKeyDown { get { return down.Count > 0 || GetMouseButtonDown(0); } }
 	}
 }

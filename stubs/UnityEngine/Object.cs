@@ -24,7 +24,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c != null && c.go != null) c.go.objName = value; else objName = value; }
 		}
 
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
@@ -177,7 +176,6 @@ namespace UnityEngine
 			Runtime.pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Runtime.time + t));
 		}
 		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Runtime.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -193,7 +191,5 @@ namespace UnityEngine
 			Object[] all = Runtime.FindOfType(type, false);
 			return all.Length > 0 ? all[0] : null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])Runtime.FindOfType(typeof(T), false); }
 	}
 }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
@@ -16,29 +14,9 @@ namespace UnityEngine
 		public float mass { get; set; }
 		public float drag { get; set; }
 		public float angularDrag { get; set; }
-		public Vector3 centerOfMass { get; set; }
 		[System.NonSerialized] internal Vector3 force, torque;
 
 		public Rigidbody() { mass = 1f; useGravity = true; angularDrag = 0.05f; }
-
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			if (mode == ForceMode.Force) force += f;
-			else if (mode == ForceMode.Acceleration) force += f * mass;
-			else if (mode == ForceMode.Impulse) velocity += f / mass;
-			else velocity += f;
-		}
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-		public void AddTorque(Vector3 t) { torque += t; }
-		public void AddRelativeTorque(Vector3 t) { torque += transform.TransformDirection(t); }
-		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - transform.position); }
 
 		internal void Integrate(float dt)
 		{
@@ -114,36 +92,20 @@ namespace UnityEngine
 
 	public struct WheelHit
 	{
-		public Collider collider;
 		public Vector3 point;
 		public Vector3 normal;
 		public Vector3 forwardDir;
 		public Vector3 sidewaysDir;
 		public float force;
-		public float forwardSlip;
-		public float sidewaysSlip;
-	}
-
-	public struct JointSpring
-	{
-		public float spring;
-		public float damper;
-		public float targetPosition;
 	}
 
 	public sealed class WheelCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; }
-		public float suspensionDistance { get; set; }
-		public JointSpring suspensionSpring { get; set; }
-		public float mass { get; set; }
-		public float motorTorque { get; set; }
-		public float brakeTorque { get; set; }
-		public float steerAngle { get; set; }
 		[System.NonSerialized] float rpmValue;
 
-		public WheelCollider() { radius = 0.5f; mass = 1f; suspensionDistance = 0.1f; }
+		public WheelCollider() { radius = 0.5f; }
 
 		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
@@ -179,8 +141,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics

@@ -39,7 +39,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 
 		public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }

@@ -6,20 +6,15 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, Default = 7 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public sealed class Shader : Object
 	{
 		static Dictionary<string, object> globals = new Dictionary<string, object>();
 		public static int globalMaximumLOD { get; set; }
-		public int maximumLOD { get; set; }
 
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void SetGlobalFloat(string propertyName, float value) { globals[propertyName] = value; }
-		public static void SetGlobalColor(string propertyName, Color color) { globals[propertyName] = color; }
 		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { globals[propertyName] = mat; }
 		public static void SetGlobalTexture(string propertyName, Texture tex) { globals[propertyName] = tex; }
 	}
@@ -33,7 +28,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; }
 
 		public Material(string contents) { shader = new Shader { name = contents }; renderQueue = 2000; }
-		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; renderQueue = 2000; }
 		public Material(Material source)
 		{
 			shader = source.shader;
@@ -63,13 +57,11 @@ namespace UnityEngine
 		public virtual int width { get { return w; } set { w = value; } }
 		public virtual int height { get { return h; } set { h = value; } }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { w = width; h = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 	}
 
 	public sealed class Cubemap : Texture { }
@@ -79,22 +71,10 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-		public bool Create() { return true; }
-		public void Release() { }
-	}
-
-	public class Mesh : Object
-	{
-		public Vector3[] vertices { get; set; }
-		public int[] triangles { get; set; }
-		public Bounds bounds { get; set; }
 	}
 
 	public sealed class MeshFilter : Component
 	{
-		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	/// material gives this renderer's own copy ("<name> (Instance)", made once); sharedMaterial the asset.
@@ -102,12 +82,6 @@ namespace UnityEngine
 	{
 		Material[] mats = new Material[0];
 		[NonSerialized] List<Material> own = new List<Material>();
-		bool enabledSelf = true;
-
-		public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public bool isVisible { get { return enabledSelf && go.activeInHierarchy; } }
 
 		Material Own(int i)
 		{
@@ -136,21 +110,13 @@ namespace UnityEngine
 			get { for (int i = 0; i < mats.Length; i++) Own(i); return (Material[])mats.Clone(); }
 			set { mats = (Material[])value.Clone(); }
 		}
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])mats.Clone(); }
-			set { mats = (Material[])value.Clone(); }
-		}
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public sealed class TextMesh : Component
 	{
 		public string text { get; set; }
-		public Color color { get; set; }
 	}
 
 	public sealed class Camera : Behaviour
@@ -164,8 +130,6 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; }
 		public float farClipPlane { get; set; }
 		public int cullingMask { get; set; }
-		public float depth { get; set; }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public Matrix4x4 projectionMatrix { get; set; }
 		[NonSerialized] internal int renders;
 
@@ -191,21 +155,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras { get { return (Camera[])Object.FindObjectsOfType(typeof(Camera)); } }
-
 		public void Render() { renders++; }
 	}
 
 	public sealed class GL
 	{
 		public const int LINES = 1;
-		public const int TRIANGLES = 4;
-		public const int QUADS = 7;
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
 		public static void LoadOrtho() { }
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
@@ -213,23 +172,14 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		public bool emit { get; set; }
 		[NonSerialized] internal int emitted;
-		public int particleCount { get { return emitted; } }
 		public void Emit() { emitted++; }
-		public void Emit(int count) { emitted += count; }
-		public void ClearParticles() { emitted = 0; }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
 		public Color startColor { get; set; }
 		public float emissionRate { get; set; }
-		public bool enableEmission { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { }
 	}
 
 	/// The project's quality levels, looked up by name.
@@ -245,9 +195,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] builtin = { "Default", "TransparentFX", "Ignore Raycast", "", "Water" };
-		public int value;
 		public static int NameToLayer(string layerName) { return Array.IndexOf(builtin, layerName) is int i && i >= 0 && layerName.Length > 0 ? i : -1; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < builtin.Length ? builtin[layer] : ""; }
-		public static implicit operator int(LayerMask mask) { return mask.value; }
 	}
 }
