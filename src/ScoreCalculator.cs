@@ -309,7 +309,7 @@ public class ScoreCalculator : MonoBehaviour
         {
             // The start moves later by the length of the gap, so time spent not drifting does not
             // add to the drift length.
-            driftStartTime -= Time.time - driftEndTime;
+            driftStartTime += Time.time - driftEndTime;
             afterDrift = false;
         }
 		
