@@ -564,6 +564,8 @@ public static class MenuScene
 		readyScores.whenToDisplay = Cond.LoggedIn;
 		StartLevel debug = Button("DebugLevelsButton", mc.readyToPlay.transform, "NavDebugLevels").AddComponent<StartLevel>();
 		debug.loadingScreen = m.loadingScreen.GetComponent<StartSelectedGame>();
+		// The whole test track in one scene, as TestingGUI's RESTART loads it.
+		Button("TestTrackButton", mc.readyToPlay.transform, "NavTestTrack").AddComponent<StartGameButton>().levelName = "TestWholeTrack";
 	}
 
 	static void BuildCars(Menu m)

@@ -78,6 +78,17 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void Job16_StartGameButtonLoadsItsLevel()
+	{
+		using (HostHarness game = new HostHarness())
+		{
+			foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton", "SelectCarButton" })
+				game.Do("click " + click);
+			Assert.Contains("scene: TestWholeTrack", game.Do("click TestTrackButton") + game.Screen());
+		}
+	}
+
+	[Fact]
 	public void Job17_CarStandsAtTheFirstCurvePointFacingTheSecond_CrowdAtTheSpots()
 	{
 		CarWheelControl car;
