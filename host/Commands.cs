@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 public static class Commands
@@ -104,12 +103,8 @@ public static class Commands
 	{
 		if (InputBlocked())
 			return true;
-		foreach (LoadingPage page in Engine.AllObjects.Select(go => go.GetComponent<LoadingPage>()).Where(p => p != null))
-		{
-			if (page.gameObject.activeInHierarchy)
-				return true;
-		}
-		return false;
+		LoadingPage page = Utils.FindSceneObject<LoadingPage>(true);
+		return page != null && page.gameObject.activeInHierarchy;
 	}
 
 	/// NGUI delivers nothing while the full-screen "Anchor" collider is on (a page transition runs).
@@ -207,12 +202,7 @@ public static class Commands
 	/// A push message arrives: the ECPN plugin raises pushReceived, which PushWrapper polls.
 	static void Push(TextWriter output)
 	{
-		ECPNManager ecpn = null;
-		foreach (GameObject go in Engine.AllObjects)
-		{
-			if (go.GetComponent<ECPNManager>() != null)
-				ecpn = go.GetComponent<ECPNManager>();
-		}
+		ECPNManager ecpn = Utils.FindSceneObject<ECPNManager>(true);
 		if (ecpn == null)
 		{
 			output.WriteLine("no push receiver in this scene");

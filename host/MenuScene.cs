@@ -344,13 +344,18 @@ public static class MenuScene
 		Transform body = B.Object("Page1", content).transform;
 		Label("Title", body, titleKey, titleKey);
 		Label("Text", body, textKey, textKey);
-		GameObject ok = Button("OkButton", content, "NavOk");
-		Tutorial close = ok.AddComponent<Tutorial>();
-		close.useMenuController = true;
-		close.pageIndicator = B.Object("Dot", content);
-		close.pageIndicatorActive = B.Object("DotActive", content);
-		close.pageIndicatorActive.transform.localPosition = new Vector3(10, 0, 0);
+		TutorialTap(Button("OkButton", content, "NavOk"), content);
 		return msg;
+	}
+
+	/// A Tutorial on the button turns the pages beside it; past the last it closes its message through MenuController.
+	static void TutorialTap(GameObject button, Transform content)
+	{
+		Tutorial t = button.AddComponent<Tutorial>();
+		t.useMenuController = true;
+		t.pageIndicator = B.Object("Dot", content);
+		t.pageIndicatorActive = B.Object("DotActive", content);
+		t.pageIndicatorActive.transform.localPosition = new Vector3(10, 0, 0);
 	}
 
 	static void BuildMessages(Menu m)
@@ -374,12 +379,7 @@ public static class MenuScene
 		Transform content = B.Object("Content", tutorial.transform).transform;
 		for (int i = 1; i <= 3; i++)
 			Label("Page" + i, content, "", "TutorialCareer" + i);
-		GameObject touch = Button("TutorialNext", content, "NavNext");
-		Tutorial t = touch.AddComponent<Tutorial>();
-		t.useMenuController = true;
-		t.pageIndicator = B.Object("Dot", content);
-		t.pageIndicatorActive = B.Object("DotActive", content);
-		t.pageIndicatorActive.transform.localPosition = new Vector3(10, 0, 0);
+		TutorialTap(Button("TutorialNext", content, "NavNext"), content);
 		mc.tutorialCareer = tutorial;
 	}
 

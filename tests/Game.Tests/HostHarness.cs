@@ -63,6 +63,17 @@ public class HostHarness : IDisposable
 		return Do("screen");
 	}
 
+	/// A race in this mode has ended with these points, as FinishGame leaves it: back to the menu and its results.
+	public void RaceFinished(MenuController.PlayMode mode, int points)
+	{
+		RaceResults.playMode = mode;
+		RaceResults.totalPoints = points;
+		MenuController.raceResults = new RaceResults();
+		MenuController.showResultsOnStart = true;
+		Application.LoadLevel("Menu");
+		Commands.Settle();
+	}
+
 	public T Find<T>() where T : Component
 	{
 		return Utils.FindSceneObject<T>(true);

@@ -31,12 +31,7 @@ public class ResultsTests : IClassFixture<GameServerFixture>, IDisposable
 	string[] Finish(MenuController.PlayMode mode, int points)
 	{
 		int mark = server.log.Count;
-		RaceResults.playMode = mode;
-		RaceResults.totalPoints = points;
-		MenuController.raceResults = new RaceResults();
-		MenuController.showResultsOnStart = true;
-		Application.LoadLevel("Menu");
-		Commands.Settle();
+		game.RaceFinished(mode, points);
 		Assert.Contains("page: Results", game.Screen());
 		return server.Requests(mark).Where(r => r.Contains("Score")).ToArray();
 	}

@@ -132,12 +132,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		game.Do("key Escape");
 		game.Do("key Escape");
 		game.Do("click BonusButton");
-		RaceResults.playMode = MenuController.PlayMode.Bonus;
-		RaceResults.totalPoints = 500;
-		MenuController.raceResults = new RaceResults();
-		MenuController.showResultsOnStart = true;
-		Application.LoadLevel("Menu");
-		Commands.Settle();
+		game.RaceFinished(MenuController.PlayMode.Bonus, 500);
 		game.Do("wait 20");
 		game.Do("click CrowdButton");
 		Assert.Contains("Title: " + LocalizationUtils.TournamentEnded, game.Screen());

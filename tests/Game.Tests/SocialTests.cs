@@ -89,12 +89,7 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 			game.Do("click FacebookButton");
 			// A bonus race has finished (the race helper's flow): its results go back to the menu, the score is sent and
 			// the tournament reloaded. (After a career qualifier nothing reloads it, and the button does nothing.)
-			RaceResults.playMode = MenuController.PlayMode.Bonus;
-			RaceResults.totalPoints = 500;
-			MenuController.raceResults = new RaceResults();
-			MenuController.showResultsOnStart = true;
-			Application.LoadLevel("Menu");
-			Commands.Settle();
+			game.RaceFinished(MenuController.PlayMode.Bonus, 500);
 			MenuController menu = game.Find<MenuController>();
 			Assert.Contains("page: Results", game.Screen());
 
