@@ -44,7 +44,13 @@ public static class Commands
 				break;
 			case "gui":
 				// `screen` prints a two-line button text with " / " between the lines.
-				Engine.ClickGUI(Engine.guiTexts.Contains(rest) ? rest : rest.Replace(" / ", "\n"));
+				string text = Engine.guiTexts.Contains(rest) ? rest : rest.Replace(" / ", "\n");
+				if (!Engine.guiTexts.Contains(text))
+				{
+					output.WriteLine("no OnGUI button '" + rest + "' on the screen");
+					break;
+				}
+				Engine.ClickGUI(text);
 				Settle();
 				break;
 			case "touch":
@@ -160,6 +166,12 @@ public static class Commands
 			output.WriteLine("nothing to click named '" + name + "' on the screen");
 			return false;
 		}
+		// A widget of its own lying in front of it (a child with a collider, nearer the camera) takes the tap.
+		foreach (Transform child in go.transform)
+		{
+			if (IsClickable(child.gameObject) && child.localPosition.z < 0)
+				go = child.gameObject;
+		}
 		// A tap, as NGUI delivers it: press, release, then click.
 		if (arg == null)
 		{
@@ -187,6 +199,13 @@ public static class Commands
 		if (input == null && slider != null)
 		{
 			slider.sliderValue = float.Parse(text, CultureInfo.InvariantCulture);
+			Engine.Step();
+			return;
+		}
+		// An OnGUI slider (debug screens) is known by the label drawn before it, e.g. "Steering: ".
+		if (input == null && Engine.guiTexts.Exists(t => t.Trim().TrimEnd(':') == name))
+		{
+			Engine.SetGUISlider(name, float.Parse(text, CultureInfo.InvariantCulture));
 			Engine.Step();
 			return;
 		}

@@ -1,5 +1,5 @@
 // Host: the "Menu" scene builder, what the menu scene file holds, made in code with the real classes and their
-// public fields wired. The scene holds GameController (with its prefabs), Localization and CubemapSettings; the menu
+// public fields wired. The scene holds Startup, GameController (with its prefabs), Localization and CubemapSettings; the menu
 // itself is GameController's menu prefab: the garage car, the NGUI root with the title bar, the pages and their
 // buttons, the message templates, the loading page and loading screen, and the server, Facebook, push and state
 // controllers. Art is blank placeholders.
@@ -15,6 +15,7 @@ public static class MenuScene
 
 	public static void Build()
 	{
+		B.Object("Startup").AddComponent<Startup>();
 		B.Object("Localization").AddComponent<Localization>();
 		CubemapSettings cubemaps = B.Object("CubemapSettings").AddComponent<CubemapSettings>();
 		cubemaps.textureLUT = new Texture2D(256, 16);
@@ -222,6 +223,15 @@ public static class MenuScene
 		return button.AddComponent<ButtonStates>();
 	}
 
+	/// The "Locked" state child lies in front of its button with a collider of its own: it takes the tap while shown.
+	static ButtonStates LockTakesTap(ButtonStates states)
+	{
+		Transform locked = states.transform.Find("Locked");
+		locked.localPosition = new Vector3(0, 0, -1);
+		B.Add<BoxCollider>(locked.gameObject);
+		return states;
+	}
+
 	static SwitchPage Switch(GameObject button, Page next, Cond when = Cond.Always, Page cancel = null)
 	{
 		SwitchPage s = button.AddComponent<SwitchPage>();
@@ -320,10 +330,11 @@ public static class MenuScene
 		custom.carUpgrades = CarUpgradesPrefab();
 		custom.lockedMaterial = new Material("locked") { name = "locked" };
 		Transform stage = B.Object("Turntable", garage.transform).transform;
-		GameObject car = B.Object("Car", stage);
+		GameObject car = B.Object("Car", garage.transform);
 		foreach (string attach in new[] { "CarModel", ":ctr__spoiler", "frontLeftWheel", "frontRightWheel", "rearLeftWheel", "rearRightWheel" })
 			B.Object(attach, car.transform);
 		custom.car = car;
+		car.AddComponent<CarCustomizationScene>().stage = stage;	// puts the car on the turntable at Start
 		GameObject cam = B.Object("CarCamera", garage.transform);
 		cam.transform.localPosition = new Vector3(0, 2, -6);
 		cam.AddComponent<Camera>();
@@ -365,9 +376,17 @@ public static class MenuScene
 		foreach (string name in new[] { "PushMessage", "PushBonusWinner", "CustomPushMessage" })
 		{
 			GameObject push = Message(name, m.messages, "", "");
-			// Continues to the page the push message leads to (its defaultNext), after refreshing the tournament.
-			UpdateTournamentData go = Button("ContinueButton", push.transform, "NavContinue").AddComponent<UpdateTournamentData>();
-			go.useParentNextPage = true;
+			// Continues to the page the push message leads to (its defaultNext), after refreshing the tournament: the
+			// press starts the refresh, the release closes the message as OK does.
+			UpdateTournamentData refresh = B.Object("Refresh", push.transform).AddComponent<UpdateTournamentData>();
+			refresh.useParentNextPage = true;
+			Transform box = B.Object("ContinueBox", push.transform).transform;
+			GameObject go = Button("ContinueButton", box, "NavContinue");
+			TutorialTap(go, box);
+			UIButtonMessage press = go.AddComponent<UIButtonMessage>();
+			press.trigger = UIButtonMessage.Trigger.OnPress;
+			press.target = refresh.gameObject;
+			press.functionName = "OnClick";
 		}
 		mc.pushExtraPage = m.messages.Find("PushMessage").gameObject;
 		mc.pushBonusWinner = m.messages.Find("PushBonusWinner").gameObject;
@@ -391,8 +410,13 @@ public static class MenuScene
 		m.mc.loadingPage = lp;
 		m.server.loadingPage = lp;
 
-		// The race loading screen: shown by the Play button, it loads environment and layout, then waits for Start.
-		GameObject screen = m.loadingScreen = B.Object("LoadingScreen", m.anchor, false);
+		m.loadingScreen = LoadingScreen(m.anchor);
+	}
+
+	/// The race loading screen (inactive): shown by the Play button, it loads environment and layout, then waits for Start.
+	public static GameObject LoadingScreen(Transform parent)
+	{
+		GameObject screen = B.Object("LoadingScreen", parent, false);
 		screen.AddComponent<UIPanel>();
 		StartSelectedGame start = screen.AddComponent<StartSelectedGame>();
 		start.texOverlay = B.Object("LayoutImage", screen.transform).AddComponent<UITexture>();
@@ -404,6 +428,7 @@ public static class MenuScene
 		fade.target = screen;
 		fade.functionName = "FadeOut";
 		start.startButton = startButton;
+		return screen;
 	}
 
 	static void BuildMain(Menu m)
@@ -513,7 +538,7 @@ public static class MenuScene
 		{
 			string key = n == 3 ? "MenuRegionalQualif" : n == 4 ? "MenuRegionalFinal" : null;
 			GameObject b = key != null ? Button("Stage" + n + "Button", stage, key) : B.Button("Stage" + n + "Button", stage, "");
-			stageButtons[n - 1] = States(b, State.Locked, State.Green, State.Completed);
+			stageButtons[n - 1] = LockTakesTap(States(b, State.Locked, State.Green, State.Completed));
 			b.AddComponent<TmpSetStage>().stageNumber = n;
 			b.AddComponent<SetLabels>();
 			Switch(b, n % 2 == 1 ? mc.minigames : mc.carSelect);
@@ -549,7 +574,7 @@ public static class MenuScene
 		foreach (Page ready in new[] { mc.readyToPlay, mc.readyToPlaySpecial })
 		{
 			GameObject play = Button(ready == mc.readyToPlay ? "PlayButton" : "PlaySpecialButton", ready.transform, "NavPlay");
-			States(play, State.Normal, State.Locked);
+			LockTakesTap(States(play, State.Normal, State.Locked));
 			play.AddComponent<PlayButtonLocker>();
 			ObjectsOnOff open = play.AddComponent<ObjectsOnOff>();
 			open.target = ObjectsOnOff.Target.OnClick;
@@ -631,6 +656,8 @@ public static class MenuScene
 		ObjectsOnOff view = page.gameObject.AddComponent<ObjectsOnOff>();
 		view.target = ObjectsOnOff.Target.OnEnableDisable;
 		view.objects = new[] { carCamera };
+		// While the page slides, the car view shifts with it.
+		page.gameObject.AddComponent<RedirectMovement>().carCamera = carCamera.GetComponent<Camera>();
 		rotator.rotationPages.Add(page.gameObject);
 	}
 
@@ -683,8 +710,8 @@ public static class MenuScene
 		backs.newBacks = new List<Page>();
 		Switch(next, mc.mainPage);
 		Advertisement ads = B.Object("Ads", results).AddComponent<Advertisement>();
-		ads.customAds = B.Object("CustomAds", ads.transform);
-		ads.otherGamesAds = B.Object("OtherGamesAds", ads.transform);
+		ads.customAds = B.Child<PlayHavenContent>("CustomAds", ads.transform).gameObject;
+		ads.otherGamesAds = B.Child<PlayHavenContent>("OtherGamesAds", ads.transform).gameObject;
 
 		// Crowd support: a Facebook post asking friends for likes.
 		Transform crowdPage = m.page["CrowdSupport"].transform;

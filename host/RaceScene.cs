@@ -1,7 +1,8 @@
 // Host: the race scenes and GameController's race prefabs, built as the scene files would hold them. A race is an
 // environment scene (ground, crowd spots, the UI camera with its "Anchor", cubemaps) plus a layout scene loaded
 // additively (GameController, the FollowTheLine curve and the data its editor tools store, clipping lines, cones,
-// barrels, speed trap, mini-game gates, finish). TestWholeTrack holds both, the car placed in the scene, and the debug GUI.
+// barrels, speed trap, mini-game gates, finish). TestWholeTrack holds both, the car placed in the scene, the debug GUI
+// and the race loading screen.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -95,14 +96,18 @@ public static class RaceScene
 		MenuScene.WirePrefabs(gc);
 		WirePrefabs(gc);
 
-		BuildFollowTheLine(Build.Object("FollowTheLine"), TrackPoints, 1, 5);
+		// The curves' editor tools stay on them (VisualCurve removes them at play start): InstantiateColliders on the
+		// line (no walls in this layout), InstantiateObjects on the clipping line with the cones it placed inside it.
+		BuildFollowTheLine(Build.Object("FollowTheLine"), TrackPoints, 1, 5).gameObject.AddComponent<InstantiateColliders>();
 		Vector3[] inner = new Vector3[5];
 		for (int i = 0; i < inner.Length; i++)
 			inner[i] = OnLoop(180 - 45 * i, 13);
-		BuildClipLine(Build.Object("ClipLine"), inner);
+		DistanceToCurve clip = BuildClipLine(Build.Object("ClipLine"), inner);
+		clip.gameObject.AddComponent<InstantiateObjects>().placeInsideOfCurve = true;
+		Transform cones = Build.Object("Group", clip.transform).transform;
 
 		for (int i = 0; i < 3; i++)
-			Prop("traffic_cone", OnLoop(150 - 60 * i, 12), 0.5f);
+			Prop("traffic_cone", OnLoop(150 - 60 * i, 12), 0.5f).transform.parent = cones;
 		for (int i = 0; i < 2; i++)
 			Prop("barrel", OnLoop(120 - 60 * i, 24), 0.8f);
 
@@ -139,6 +144,8 @@ public static class RaceScene
 		testing.cams = new List<TestingGUI.CamParams>();
 		foreach (Vector3 pos in new[] { new Vector3(0, 2, -5), new Vector3(0, 3, -7), new Vector3(0, 2.5f, -6), new Vector3(0, 6, -10) })
 			testing.cams.Add(new TestingGUI.CamParams { cameraPos = pos, cameraFOV = 50 + pos.magnitude });
+		// The race loading screen, as the pause page's RestartGame uses it (a race from the RaceResults stored last).
+		MenuScene.LoadingScreen(GameObject.Find("UICamera/Anchor").transform);
 	}
 
 	// ---- layout parts ----
@@ -449,8 +456,6 @@ public static class RaceScene
 		spray.minEmissionRate = 20;
 
 		CarWheelControl control = car.AddComponent<CarWheelControl>();
-		control.frontLeft = wheels[0];
-		control.frontRight = wheels[1];
 		control.rearLeft = wheels[2];
 		control.rearRight = wheels[3];
 		car.AddComponent<CameraController>();
@@ -483,6 +488,8 @@ public static class RaceScene
 				maxFadeValue = parts[i, 2], maxValue = parts[i, 3], minPitch = parts[i, 4], pitchReference = parts[i, 5] });
 		}
 		audio.tiresSfx = Source("Tires", go.transform);
+		audio.tiresSfx.clip = Clip("tires");
+		audio.tiresSfx.loop = true;
 		audio.turboSfx = Source("Turbo", go.transform);
 		audio.turboStartSfx = Source("TurboStart", go.transform);
 		audio.wallLoopSfx = Source("WallLoop", go.transform);

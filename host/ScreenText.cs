@@ -14,6 +14,7 @@ public static class ScreenText
 		StateController states = Find<StateController>(live);
 		Page current = states != null ? states.currentPage : null;
 		output.WriteLine("scene: " + Application.loadedLevelName + (current != null ? "   page: " + current.name : string.Empty));
+		output.WriteLine("quality: " + QualitySettings.names[QualitySettings.GetQualityLevel()]);
 		if (menu != null)
 		{
 			output.WriteLine("title: " + Text(menu.titleLabel));

@@ -16,7 +16,12 @@ public class BaseWebService
 	/// </summary>
 	protected static string Md5Sum(string strToEncrypt)
 	{
-		byte[] hashBytes = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
-		return Convert.ToHexStringLower(hashBytes);
+		byte[] hashBytes = new MD5CryptoServiceProvider().ComputeHash(new UTF8Encoding().GetBytes(strToEncrypt));
+		string hashString = "";
+		for (int i = 0; i < hashBytes.Length; i++)
+		{
+			hashString += hashBytes[i].ToString("x2");
+		}
+		return hashString;
 	}
 }

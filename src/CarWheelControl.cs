@@ -14,7 +14,7 @@ public class CarWheelControl : MonoBehaviour
 	/// </summary>
 	public static float steeringSensitivity = 2f;
 
-	public WheelCollider frontLeft, frontRight, rearLeft, rearRight;
+	public WheelCollider rearLeft, rearRight;
 
 	/// <summary>
 	/// Top speed in m/s.
@@ -24,7 +24,7 @@ public class CarWheelControl : MonoBehaviour
 	public float brakeDeceleration = 14f;
 	public float handbrakeDeceleration = 3f;
 	public float drag = 1f;
-	public float maxReverseSpeed = 5f;
+	public float maxReverseSpeed = 3f;
 	/// <summary>
 	/// Degrees per second at full steering, reached from 5 m/s up.
 	/// </summary>

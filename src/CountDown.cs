@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The start countdown: once enabled it shows 3, 2, 1 and GO one second apart, and from GO on the
-/// car may drive (InGameUIController.CanDrive).
+/// The start countdown: once enabled and the race's loading screen has gone, it shows 3, 2, 1 and GO
+/// one second apart, and from GO on the car may drive (InGameUIController.CanDrive).
 /// </summary>
 public class CountDown : MonoBehaviour
 {
@@ -22,6 +22,11 @@ public class CountDown : MonoBehaviour
 
 	IEnumerator Count()
 	{
+		StartSelectedGame loadingScreen = Utils.FindSceneObject<StartSelectedGame>(true);
+		while (loadingScreen != null && loadingScreen.gameObject.activeSelf)
+		{
+			yield return null;
+		}
 		for (int i = from; i > 0; i--)
 		{
 			Show(i.ToString());

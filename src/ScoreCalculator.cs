@@ -475,6 +475,7 @@ public class ScoreCalculator : MonoBehaviour
     {
         driftStartTime = 0;
         driftEndTime = 0;
+        afterDrift = false;
         driftLengthCoeff = 1;      
     }
 

@@ -60,7 +60,7 @@ public class StateController : MonoBehaviour
 		{
 			if (current == null)
 			{
-				current = startPage != null ? startPage : FindActivePage();
+				current = startPage;
 			}
 			return current;
 		}
@@ -89,15 +89,6 @@ public class StateController : MonoBehaviour
 			}
 			return server_;
 		}
-	}
-
-	static Page FindActivePage()
-	{
-		foreach (Page page in FindSceneObjectsOfType(typeof(Page)))
-		{
-			return page;
-		}
-		return null;
 	}
 
 	/// <summary>

@@ -35,7 +35,7 @@ public class SubmitScore : MonoBehaviour
 			else
 			{
 				menu.AddSkillPoints(RaceResults.totalPoints);
-				menu.LoadHighscoresByID(RaceResults.tournamentId, null, null);
+				menu.LoadHighscoresByID(menu.GetTournamentRealID(), null, null);
 			}
 			// Set only when results existed, so a later activation can still submit.
 			didSubmit = true;

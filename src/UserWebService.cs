@@ -96,7 +96,7 @@ public class UserWebService : BaseWebService
 
 	private static string Escape(string value)
 	{
-		return Uri.EscapeDataString(value ?? string.Empty);
+		return WWW.EscapeURL(value ?? string.Empty);
 	}
 
 	/// <summary>

@@ -86,14 +86,26 @@ public class UICamera : MonoBehaviour
 /// <summary>Plays a click sound in NGUI; silent here.</summary>
 public class UIButtonSound : MonoBehaviour { }
 
-/// <summary>Sends functionName to target (or this object) when clicked, as scene buttons are wired.</summary>
+/// <summary>Sends functionName to target (or this object) when clicked or pressed, as scene buttons are wired.</summary>
 public class UIButtonMessage : MonoBehaviour
 {
+	public enum Trigger { OnClick, OnPress }
+	public Trigger trigger = Trigger.OnClick;
 	public GameObject target;
 	public string functionName;
 
 	void OnClick()
 	{
-		if (enabled) (target != null ? target : gameObject).SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
+		if (enabled && trigger == Trigger.OnClick) Send();
+	}
+
+	void OnPress(bool isPressed)
+	{
+		if (enabled && isPressed && trigger == Trigger.OnPress) Send();
+	}
+
+	void Send()
+	{
+		(target != null ? target : gameObject).SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -8,7 +8,6 @@ using Prime31;
 public class IAPProduct
 {
 	public string productId;
-	public string title;
 
 	public override string ToString() { return productId; }
 }
@@ -22,7 +21,7 @@ public static class IAP
 
 	public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
 	{
-		List<IAPProduct> products = androidSkus.Select(id => new IAPProduct { productId = id, title = id }).ToList();
+		List<IAPProduct> products = androidSkus.Select(id => new IAPProduct { productId = id }).ToList();
 		LaterFrame.Run(() => completionHandler(products));
 	}
 

@@ -21,8 +21,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return Runtime.loadedLevelName; } }
-		/// URLs the game asked the system to open, newest last.
-		public static System.Collections.Generic.List<string> openedURLs = new System.Collections.Generic.List<string>();
 
 		/// The load happens at the end of the current frame.
 		public static void LoadLevel(string name) { LoadLevel(Runtime.SceneIndex(name)); }
@@ -32,7 +30,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			openedURLs.Add(url);
 			Console.Out.WriteLine("OpenURL: " + url);
 		}
 	}

@@ -39,6 +39,7 @@ namespace UnityEngine
 		public static void Untouch(int fingerId) { Input.ReleaseTouch(fingerId); }
 		public static Vector3 acceleration;
 		public static void ClickGUI(string text) { GUI.pendingClick = text; }
+		public static void SetGUISlider(string label, float value) { GUI.sliderLabel = label; GUI.sliderValue = value; }
 		public static List<string> guiTexts { get { return GUI.texts; } }
 
 		/// Sends a message to every MonoBehaviour on an active object (e.g. "OnApplicationPause", true).

@@ -1,5 +1,5 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent, GUIText): nothing is drawn;
-// texts are recorded for the host, and a Button reports the click the host asked for.
+// texts are recorded for the host, and a Button or HorizontalSlider reports the click or value the host asked for.
 using System;
 using System.Collections.Generic;
 
@@ -14,17 +14,10 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public class GUIStyleState
-	{
-		public Color textColor = Color.white;
-	}
-
-	[Serializable]
 	public sealed class GUIStyle
 	{
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
-		public GUIStyleState normal = new GUIStyleState();
 
 		public GUIStyle() { }
 
@@ -39,31 +32,26 @@ namespace UnityEngine
 
 	public sealed class GUISkin
 	{
-		public GUIStyle label = new GUIStyle();
 		public GUIStyle button = new GUIStyle { alignment = TextAnchor.MiddleCenter };
-		public GUIStyle box = new GUIStyle { alignment = TextAnchor.UpperCenter };
 	}
 
 	public class GUI
 	{
 		internal static List<string> texts = new List<string>();
-		internal static string pendingClick, click;
+		internal static string pendingClick, click, sliderLabel;
+		internal static float sliderValue;
 		static GUISkin defaultSkin = new GUISkin();
 
 		public static Color color { get; set; }
 		public static GUISkin skin { get; set; }
-		public static bool enabled { get; set; }
-		public static int depth { get; set; }
 
 		internal static void Reset()
 		{
 			texts.Clear();
-			pendingClick = click = null;
+			pendingClick = click = sliderLabel = null;
 			defaultSkin = new GUISkin();
 			skin = defaultSkin;
 			color = Color.white;
-			enabled = true;
-			depth = 0;
 		}
 
 		static GUI() { Reset(); }
@@ -87,12 +75,22 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
 			Record(text);
-			if (click == null || click != text || !enabled) return false;
+			if (click == null || click != text) return false;
 			click = null;
 			return true;
 		}
 
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+		/// A slider the host moved (Engine.SetGUISlider) is known by the label drawn just before it; its value is recorded.
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+		{
+			if (sliderLabel != null && texts.Count > 0 && texts[texts.Count - 1].Trim().TrimEnd(':') == sliderLabel)
+			{
+				value = Mathf.Clamp(sliderValue, leftValue, rightValue);
+				sliderLabel = null;
+			}
+			Record("[slider " + value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]");
+			return value;
+		}
 	}
 
 	public class GUIElement : Behaviour { }

@@ -8,26 +8,13 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public bool useGravity { get; set; }
-		public bool isKinematic { get; set; }
-		public float mass { get; set; }
-		public float drag { get; set; }
-		public float angularDrag { get; set; }
-		[System.NonSerialized] internal Vector3 force, torque;
 
-		public Rigidbody() { mass = 1f; useGravity = true; angularDrag = 0.05f; }
+		public Rigidbody() { useGravity = true; }
 
 		internal void Integrate(float dt)
 		{
-			if (isKinematic) { force = torque = Vector3.zero; return; }
-			velocity = (velocity + force / mass * dt) * Mathf.Clamp01(1f - drag * dt);
-			angularVelocity = (angularVelocity + torque / mass * dt) * Mathf.Clamp01(1f - angularDrag * dt);
-			force = torque = Vector3.zero;
-			Transform t = transform;
-			t.position += velocity * dt;
-			float w = angularVelocity.magnitude;
-			if (w > 0f) t.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity / w) * t.rotation;
+			transform.position += velocity * dt;
 		}
 	}
 
@@ -90,14 +77,8 @@ namespace UnityEngine
 
 	public sealed class MeshCollider : Collider { }
 
-	public struct WheelHit
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public Vector3 forwardDir;
-		public Vector3 sidewaysDir;
-		public float force;
-	}
+	/// Nothing reads the contact details, so none are kept.
+	public struct WheelHit { }
 
 	public sealed class WheelCollider : Collider
 	{
@@ -117,15 +98,7 @@ namespace UnityEngine
 		public bool GetGroundHit(out WheelHit hit)
 		{
 			hit = new WheelHit();
-			if (!isGrounded) return false;
-			Vector3 p = transform.TransformPoint(center);
-			hit.point = new Vector3(p.x, 0f, p.z);
-			hit.normal = Vector3.up;
-			hit.forwardDir = transform.forward;
-			hit.sidewaysDir = transform.right;
-			Rigidbody body = attachedRigidbody;
-			hit.force = body != null ? body.mass * 9.81f : 0f;
-			return true;
+			return isGrounded;
 		}
 
 		internal void UpdateRpm()
@@ -139,13 +112,11 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 	}
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static HashSet<long> touching = new HashSet<long>();
 		static Dictionary<long, KeyValuePair<Collider, Collider>> pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
 
@@ -202,13 +173,7 @@ namespace UnityEngine
 
 		static void Deliver(Collider self, Collider other, string msg, bool trigger)
 		{
-			object arg = other;
-			if (!trigger)
-			{
-				Rigidbody ra = self.attachedRigidbody, rb = other.attachedRigidbody;
-				Vector3 v = (rb != null ? rb.velocity : Vector3.zero) - (ra != null ? ra.velocity : Vector3.zero);
-				arg = new Collision { collider = other, relativeVelocity = v };
-			}
+			object arg = trigger ? (object)other : new Collision { collider = other };
 			Runtime.Send(self.go, msg, arg);
 			Rigidbody body = self.attachedRigidbody;
 			if (body != null && body.go != self.go) Runtime.Send(body.go, msg, arg);

@@ -68,9 +68,7 @@ namespace UnityEngine
 
 	public sealed class RenderTexture : Texture
 	{
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; }
 	}
 
 	public sealed class MeshFilter : Component

@@ -12,11 +12,11 @@ namespace UnityEngine
 		readonly Task task;
 		string body, failure;
 
-		public string url { get; private set; }
+		/// Form-style URL escaping (a space becomes '+').
+		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string target = Redirect(url);
 			task = Task.Run(async () =>
 			{

@@ -49,6 +49,8 @@ public class MenuTests
 			Assert.Contains("Stage1Button: [green]", screen);
 			Assert.Contains("Stage2Button: [locked]", screen);
 			Assert.Equal(MenuController.Country.UAE, RaceResults.country);
+			// A locked stage takes no tap (its Locked child lies in front).
+			Assert.Contains("page: Stage", game.Do("click Stage2Button") + game.Screen());
 
 			Assert.Contains("page: Country", game.Do("key Escape") + game.Screen());
 			game.Do("click CountryKSA");

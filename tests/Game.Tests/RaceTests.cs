@@ -32,11 +32,11 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job16_CareerCountryMiniGame_LoadsEnvironmentAndLayout_LoadingScreenMovesUnderTheRaceUI()
+	public void Job16_PracticeCountryMiniGame_LoadsEnvironmentAndLayout_LoadingScreenMovesUnderTheRaceUI()
 	{
 		using (HostHarness game = new HostHarness())
 		{
-			foreach (string click in new[] { "CareerButton", "CountryKSA", "Stage1Button", "DonutButton", "SelectCarButton" })
+			foreach (string click in new[] { "PracticeButton", "CountryKSA", "DonutButton", "SelectCarButton" })
 				game.Do("click " + click);
 			string screen = game.Do("click PlayButton") + game.Screen();
 			Assert.Contains("scene: Riyadh", screen);
@@ -339,8 +339,15 @@ public class RaceTests
 			Assert.NotSame(car, game.Find<CarWheelControl>());
 			car = game.Find<CarWheelControl>();
 			Assert.Equal(new Vector3(0, 0.5f, 0), car.transform.position);
-			game.Do("click StartButton");
+			// The countdown waits for the loading screen to go: 3, 2, 1, GO! after Start.
 			Engine.Run(5f);
+			ui = game.Find<InGameUIController>();
+			Assert.False(ui.countDown.IsDone());
+			game.Do("click StartButton");
+			Engine.Run(2.2f);
+			Assert.Equal("2", ui.countDown.label.text);
+			Engine.Run(2.5f);
+			Assert.True(ui.CanDrive());
 			game.Do("key Menu");
 			game.Do("click ExitButton");
 			Engine.Run(1f);

@@ -79,6 +79,11 @@ public class ScoringTests
 			Slide(car, line, ref s, 0.5f, 40, 4);
 			Assert.True(scores.IsCalculatingPoints());
 			Assert.Null(Factor(game));
+			// A hit within the gap after a drift resets the counters: the next drift starts again at x1.
+			Slide(car, line, ref s, 0.2f, 0, 4);
+			scores.AddCollisionPenaltyPoints(1, car.transform.position);
+			Slide(car, line, ref s, 0.3f, 40, 4);
+			Assert.Null(Factor(game));
 		}
 	}
 

@@ -207,6 +207,8 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		string screen = game.Do("push") + game.Screen();
 		Assert.Contains("PushMessage(Clone)  { Title: " + LocalizationUtils.CountryFinal + "; Text: " + LocalizationUtils.FinalNotPassed, screen);
 		game.Do("click ContinueButton");
-		Assert.Contains("page: LeaderboardsTournament\n", game.Screen().Replace("\r", ""));
+		screen = game.Screen().Replace("\r", "");
+		Assert.Contains("page: LeaderboardsTournament\n", screen);
+		Assert.DoesNotContain("PushMessage", screen);
 	}
 }
