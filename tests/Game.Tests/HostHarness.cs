@@ -15,6 +15,7 @@ using UnityEngine;
 ///   string shown = game.Do("click CareerButton");   // any typed command (README); returns what it printed
 ///   string screen = game.Screen();           // the same as game.Do("screen")
 ///   game.Restart();                          // a second start on the same PlayerPrefs file
+///   game.FinishRace();                       // from the ready page: a race, finished, and its results in the menu
 ///   T c = game.Find&lt;T&gt;();                  // a scene component (inactive objects too), or null
 ///   GameObject go = game.Object("Name");     // the active scene object of that name, or null
 ///
@@ -63,14 +64,20 @@ public class HostHarness : IDisposable
 		return Do("screen");
 	}
 
-	/// A race in this mode has ended with these points, as FinishGame leaves it: back to the menu and its results.
-	public void RaceFinished(MenuController.PlayMode mode, int points)
+	/// A race from the ready page as a player runs it (Play, Start, the driving tutorial's pages on a first race), ended
+	/// by the race's own finish (ScoreCalculator.FinishGame, as crossing the line calls it): back in the menu, on its results.
+	public void FinishRace()
 	{
-		RaceResults.playMode = mode;
-		RaceResults.totalPoints = points;
-		MenuController.raceResults = new RaceResults();
-		MenuController.showResultsOnStart = true;
-		Application.LoadLevel("Menu");
+		Do("click PlayButton");
+		Do("click StartButton");
+		Engine.Run(1.5f);
+		for (int page = 0; page < 3 && Object("Swipe") != null; page++)
+		{
+			Do("press Swipe down");
+			Do("press Swipe up");
+		}
+		Find<ScoreCalculator>().FinishGame();
+		Engine.Run(3f);
 		Commands.Settle();
 	}
 

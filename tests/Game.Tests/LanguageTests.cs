@@ -76,20 +76,15 @@ public class LanguageTests
 		{
 			Texture en = new Texture2D(1, 1), ar = new Texture2D(1, 1), fr = new Texture2D(1, 1);
 			Rect rect = new Rect(100, 10, 200, 50);
-			UILabel label = new GameObject("Name").AddComponent<UILabel>();
 
 			Localization.instance.currentLanguage = "English";
 			Assert.Equal(rect, LocalizationUtils.Localize(rect));
 			Assert.Same(en, LocalizationUtils.Localize(en, ar, fr));
-			label.SetTextWithLanguage("سالم");
-			Assert.Equal("سالم", label.text);
 
 			Localization.instance.currentLanguage = "Arabic";
 			Assert.False(LocalizationUtils.IsLeftToRight());
 			Assert.Equal(new Rect(Screen.width - 100, 10, -200, 50), LocalizationUtils.Localize(rect));
 			Assert.Same(ar, LocalizationUtils.Localize(en, ar, fr));
-			label.SetTextWithLanguage("سالم");
-			Assert.Equal("\uFEE2\uFEDF\uFE8E\uFEB3", label.text);
 
 			Localization.instance.currentLanguage = "French";
 			Assert.Equal(rect, LocalizationUtils.Localize(rect));

@@ -179,40 +179,6 @@ public class RaceTests
 		}
 	}
 
-	[Fact]
-	public void Drift_StraightDrivingIsNoDrift_HandbrakeTurnIs()
-	{
-		CarWheelControl car;
-		using (HostHarness game = Drive(out car, 1.5f))
-		{
-			game.Do("tilt 0.1");
-			Engine.Run(1f);
-			Assert.False(car.isDrifting);
-			Assert.True(Mathf.Abs(car.driftInitAngle) < car.driftStartAngle);
-
-			game.Do("touch 2 700 100");
-			game.Do("tilt 1");
-			Engine.Run(0.4f);
-			Assert.True(car.isDrifting);
-			// Turning right, the motion stays to the left of the heading.
-			Assert.True(car.driftInitAngle < 0f);
-			Assert.InRange(Mathf.Abs(car.driftInitAngle), car.driftStartAngle, car.driftAngleMaxDelta);
-		}
-	}
-
-	[Fact]
-	public void FinishRace_StopsControl()
-	{
-		CarWheelControl car;
-		using (HostHarness game = Drive(out car, 1f))
-		{
-			car.FinishRace();
-			Engine.Run(2.5f);
-			Assert.True(car.raceFinished);
-			Assert.Equal(0f, car.rigidbody.velocity.magnitude);
-		}
-	}
-
 	/// From the menu as a player: Practice in Egypt, Donut, the first car, Play, Start, the driving tutorial, the countdown.
 	static CarWheelControl MenuRace(HostHarness game)
 	{

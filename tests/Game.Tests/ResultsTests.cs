@@ -27,13 +27,19 @@ public class ResultsTests : IClassFixture<GameServerFixture>, IDisposable
 		game.Dispose();
 	}
 
-	/// A race in this mode has ended with these points: back to the menu and its results page; the score requests.
-	string[] Finish(MenuController.PlayMode mode, int points)
+	/// From the ready page: a race, finished; the score requests it made (with their query).
+	string[] Race()
 	{
 		int mark = server.log.Count;
-		game.RaceFinished(mode, points);
+		game.FinishRace();
 		Assert.Contains("page: Results", game.Screen());
-		return server.Requests(mark).Where(r => r.Contains("Score")).ToArray();
+		lock (server.log) return server.log.Skip(mark).Where(r => r.Contains("Score")).Select(r => r.Substring(0, r.IndexOf(" -> "))).ToArray();
+	}
+
+	void Stage(string button)
+	{
+		foreach (string click in new[] { "ContinueButton", "CareerButton", "CountryKSA", button, "DonutButton", "SelectCarButton" })
+			game.Do("click " + click);
 	}
 
 	[Fact]
@@ -43,18 +49,32 @@ public class ResultsTests : IClassFixture<GameServerFixture>, IDisposable
 		game.Do("type UsernameInput Kim");
 		game.Do("type EmailInput kim@example.com");
 		game.Do("click LoginButton");
+		for (int i = 0; i < 3; i++)
+			game.Do("click TutorialNext");
+		foreach (string click in new[] { "CountryKSA", "Stage1Button", "DonutButton", "SelectCarButton" })
+			game.Do("click " + click);
 		Assert.Equal(1, menu.GetTournamentStage());
 
-		Assert.Equal(new[] { "/ServerScripts/HighScores.php" }, Finish(MenuController.PlayMode.Career, 2000));
+		// A qualifier reloads the high scores of the stage's real contest and adds the points to the skill points.
+		Assert.StartsWith("/ServerScripts/HighScores.php?TournamentId=2101&", Assert.Single(Race()));
 		menu = game.Find<MenuController>();
-		Assert.Equal(2000, menu.GetSkillPoints());
+		Assert.Equal(RaceResults.totalPoints, menu.GetSkillPoints());
 		Assert.Equal(1, menu.GetTournamentStage());
-		Finish(MenuController.PlayMode.Career, 1000);
+		// Past the requirement (2500), the next stage.
+		PlayerConfig.instance.SetSkillPoints(2500);
+		Stage("Stage1Button");
+		Race();
 		menu = game.Find<MenuController>();
 		Assert.Equal(2, menu.GetTournamentStage());
 
-		Assert.Equal(new[] { "/ServerScripts/SetScore.php" }, Finish(MenuController.PlayMode.Career, 700));
-		Assert.Contains("\"700\"", server.Get("/ServerScripts/HighScores.php?TournamentId=2101&Count=10"));
-		Assert.Empty(Finish(MenuController.PlayMode.Practice, 700));
+		// The final sends the score.
+		Stage("Stage2Button");
+		Assert.StartsWith("/ServerScripts/SetScore.php?", Assert.Single(Race()));
+		Assert.Contains("\"" + RaceResults.totalPoints + "\"", server.Get("/ServerScripts/HighScores.php?TournamentId=2101&Count=10"));
+
+		// Practice sends nothing.
+		foreach (string click in new[] { "ContinueButton", "PracticeButton", "CountryKSA", "DonutButton", "SelectCarButton" })
+			game.Do("click " + click);
+		Assert.Empty(Race());
 	}
 }

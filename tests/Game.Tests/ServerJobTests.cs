@@ -132,7 +132,8 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		game.Do("key Escape");
 		game.Do("key Escape");
 		game.Do("click BonusButton");
-		game.RaceFinished(MenuController.PlayMode.Bonus, 500);
+		game.Do("click SelectCarButton");
+		game.FinishRace();
 		game.Do("wait 20");
 		game.Do("click CrowdButton");
 		Assert.Contains("Title: " + LocalizationUtils.TournamentEnded, game.Screen());

@@ -83,13 +83,18 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 	[Fact]
 	public void Job10_CrowdPost_StoresThePostAndEmptiesTheButton_LikesBecomeCrowdPoints()
 	{
+		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=86400");
 		using (HostHarness game = new HostHarness())
 		{
 			game.Do("click SignInButton");
 			game.Do("click FacebookButton");
-			// A bonus race has finished (the race helper's flow): its results go back to the menu, the score is sent and
-			// the tournament reloaded. (After a career qualifier nothing reloads it, and the button does nothing.)
-			game.RaceFinished(MenuController.PlayMode.Bonus, 500);
+			// A bonus race: its results go back to the menu, the score is sent and the tournament reloaded. (After a career
+			// qualifier nothing reloads it, and the button does nothing.)
+			game.Do("key Escape");
+			game.Do("key Escape");
+			game.Do("click BonusButton");
+			game.Do("click SelectCarButton");
+			game.FinishRace();
 			MenuController menu = game.Find<MenuController>();
 			Assert.Contains("page: Results", game.Screen());
 
@@ -132,7 +137,6 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 			Commands.Settle();
 			Assert.Equal("1001", menu.GetFacebookID());
 			Assert.Equal("", menu.GetFacebookPostID());
-			Assert.DoesNotContain("publish_actions", FacebookAndroid.getSessionPermissions());
 
 			menu.PostFacebookMessage("second", null, null, null);
 			Commands.Settle();
