@@ -34,7 +34,7 @@ public class StateController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The page shown first. When unset, the first active page found is taken.
+	/// The page shown first; every scene sets it.
 	/// </summary>
 	public Page startPage;
 	/// <summary>

@@ -15,7 +15,8 @@ using UnityEngine;
 ///   string shown = game.Do("click CareerButton");   // any typed command (README); returns what it printed
 ///   string screen = game.Screen();           // the same as game.Do("screen")
 ///   game.Restart();                          // a second start on the same PlayerPrefs file
-///   game.FinishRace();                       // from the ready page: a race, finished, and its results in the menu
+///   game.StartRace();                        // from the ready page: Play, Start, the driving tutorial
+///   game.FinishRace();                       // the same, then the race's finish and its results in the menu
 ///   T c = game.Find&lt;T&gt;();                  // a scene component (inactive objects too), or null
 ///   GameObject go = game.Object("Name");     // the active scene object of that name, or null
 ///
@@ -64,9 +65,8 @@ public class HostHarness : IDisposable
 		return Do("screen");
 	}
 
-	/// A race from the ready page as a player runs it (Play, Start, the driving tutorial's pages on a first race), ended
-	/// by the race's own finish (ScoreCalculator.FinishGame, as crossing the line calls it): back in the menu, on its results.
-	public void FinishRace()
+	/// A race from the ready page as a player starts it: Play, Start, the driving tutorial's pages on a first race.
+	public void StartRace()
 	{
 		Do("click PlayButton");
 		Do("click StartButton");
@@ -76,6 +76,13 @@ public class HostHarness : IDisposable
 			Do("press Swipe down");
 			Do("press Swipe up");
 		}
+	}
+
+	/// A race started from the ready page, ended by the race's own finish (ScoreCalculator.FinishGame, as crossing the
+	/// line calls it): back in the menu, on its results.
+	public void FinishRace()
+	{
+		StartRace();
 		Find<ScoreCalculator>().FinishGame();
 		Engine.Run(3f);
 		Commands.Settle();

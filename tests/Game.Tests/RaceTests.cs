@@ -10,7 +10,7 @@ public class RaceTests
 	static readonly Vector2 Throttle = new Vector2(900, 100), Handbrake = new Vector2(700, 100), Brake = new Vector2(60, 100);
 
 	/// An environment plus a layout, loaded as StartSelectedGame does, with the driving tutorial already seen.
-	static HostHarness Race(out CarWheelControl car, string env = "Dubai", string layout = "country2")
+	internal static HostHarness Race(out CarWheelControl car, string env = "Dubai", string layout = "country2")
 	{
 		HostHarness game = new HostHarness(env);
 		PlayerPrefs.SetInt(InGameUIController.kPP_ShowDrivingTutorial, 0);
@@ -182,14 +182,9 @@ public class RaceTests
 	/// From the menu as a player: Practice in Egypt, Donut, the first car, Play, Start, the driving tutorial, the countdown.
 	static CarWheelControl MenuRace(HostHarness game)
 	{
-		foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton", "SelectCarButton", "PlayButton", "StartButton" })
+		foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton", "SelectCarButton" })
 			game.Do("click " + click);
-		Engine.Run(1.5f);
-		for (int i = 0; i < 3; i++)
-		{
-			game.Do("press Swipe down");
-			game.Do("press Swipe up");
-		}
+		game.StartRace();
 		Engine.Run(3.5f);
 		return game.Find<CarWheelControl>();
 	}

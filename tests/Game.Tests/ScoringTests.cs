@@ -7,11 +7,8 @@ public class ScoringTests
 	/// A race on the default layout, the countdown over, the driving tutorial already seen.
 	static HostHarness Race(out CarWheelControl car, out FollowTheLine line)
 	{
-		HostHarness game = new HostHarness("Dubai");
-		PlayerPrefs.SetInt(InGameUIController.kPP_ShowDrivingTutorial, 0);
-		Application.LoadLevelAdditive("country2");
+		HostHarness game = RaceTests.Race(out car);
 		Engine.Run(3.6f);
-		car = game.Find<CarWheelControl>();
 		line = game.Find<FollowTheLine>();
 		return game;
 	}
