@@ -454,7 +454,12 @@ public static class MenuScene
 		mc.bonusButton = States(bonus, State.Normal, State.Locked, State.Green);
 		bonus.AddComponent<SetPlayMode>().mode = MenuController.PlayMode.Bonus;
 		bonus.AddComponent<SetLabels>();
-		Switch(bonus, mc.carSelect, Cond.LoggedIn, mc.loginPage);
+		// Signed in, the tap loads the tournament info (the bonus countdown) on the way to the car select.
+		UpdateTournamentData bonusData = bonus.AddComponent<UpdateTournamentData>();
+		bonusData.whenToDisplay = Cond.LoggedIn;
+		bonusData.switchErrorWhenDontDisplay = true;
+		bonusData.errorPage = mc.loginPage;
+		bonusData.nextPage = mc.carSelect;
 		GameObject garage = Button("GarageButton", buttons, "NavGarage");
 		mc.garageButton = States(garage, State.Normal);
 		B.Label("New", garage.transform, "", "GarageNew").SetActive(false);

@@ -139,6 +139,20 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Contains("Title: " + LocalizationUtils.TournamentEnded, game.Screen());
 	}
 
+	/// Job 6's bonus level after a new start, signed in: the tap loads the tournament info, so its Play is not locked.
+	[Fact]
+	public void Job6_BonusAfterANewStart_PlayIsNotLocked_StartsTheBonusRace()
+	{
+		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=86400");
+		SignIn("Ivy", "ivy@example.com");
+		game.Restart();
+		game.Do("click BonusButton");
+		game.Do("click SelectCarButton");
+		Assert.Contains("PlayButton: [normal]", game.Screen());
+		game.Do("click PlayButton");
+		Assert.Contains("scene: Underground", game.Screen());
+	}
+
 	[Fact]
 	public void Job7_LeaderboardListsInOrder_FourAPageWrapping_OwnEntryHighlighted()
 	{
