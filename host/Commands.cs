@@ -190,31 +190,26 @@ public static class Commands
 		UISlider slider = null;
 		foreach (GameObject go in Engine.AllObjects)
 		{
-			if (go.name == name && go.activeInHierarchy && go.GetComponent<UIInput>() != null)
+			if (go.name != name || !go.activeInHierarchy)
+				continue;
+			if (go.GetComponent<UIInput>() != null)
 				input = go.GetComponent<UIInput>();
-			if (go.name == name && go.activeInHierarchy && go.GetComponent<UISlider>() != null)
+			if (go.GetComponent<UISlider>() != null)
 				slider = go.GetComponent<UISlider>();
 		}
+		if (input != null)
+			input.text = text;
 		// A slider is dragged to the value (0..1).
-		if (input == null && slider != null)
-		{
+		else if (slider != null)
 			slider.sliderValue = float.Parse(text, CultureInfo.InvariantCulture);
-			Engine.Step();
-			return;
-		}
 		// An OnGUI slider (debug screens) is known by the label drawn before it, e.g. "Steering: ".
-		if (input == null && Engine.guiTexts.Exists(t => t.Trim().TrimEnd(':') == name))
-		{
+		else if (Engine.guiTexts.Exists(t => t.Trim().TrimEnd(':') == name))
 			Engine.SetGUISlider(name, float.Parse(text, CultureInfo.InvariantCulture));
-			Engine.Step();
-			return;
-		}
-		if (input == null)
+		else
 		{
 			output.WriteLine("no input named '" + name + "' on the screen");
 			return;
 		}
-		input.text = text;
 		Engine.Step();
 	}
 
