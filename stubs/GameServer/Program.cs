@@ -4,7 +4,7 @@
 // Start: dotnet GameServer.dll [PORT] [--config file.json] [--Key value]...   (PORT defaults to 5080)
 // Settings (file keys or --Key options, all strings): TournamentRepresentId, TournamentId,
 // TournamentType, TournamentCountry, TournamentEndDate (seconds left), BonusTournamentId,
-// BonusTournamentEndDate (seconds left), PlayersToPassTournament, NextEvent, NextEvent_<Language>.
+// BonusTournamentEndDate (seconds left; -1 unless BonusTournamentId > 0), PlayersToPassTournament, NextEvent, NextEvent_<Language>.
 // Admin routes: /admin/tournament?Key=value... (change settings; answers the tournament info),
 // /admin/push?user=ID&contestType=N&pass=0|1&tournament=ID (queue a push message),
 // /admin/user?id=ID (a user's record).
@@ -173,7 +173,7 @@ static class Program
 	{
 		var reply = settings.Where(p => !p.Key.StartsWith("NextEvent")).ToDictionary(p => p.Key, p => (object)p.Value);
 		reply["TournamentEndDate"] = SecondsLeft(tournamentEnd);
-		reply["BonusTournamentEndDate"] = SecondsLeft(bonusEnd);
+		reply["BonusTournamentEndDate"] = int.TryParse(settings["BonusTournamentId"], out int bonusId) && bonusId > 0 ? SecondsLeft(bonusEnd) : "-1";
 		return Json(reply);
 	}
 

@@ -153,6 +153,20 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Contains("scene: Underground", game.Screen());
 	}
 
+	/// Job 3's locked bonus level: with no bonus contest its Play is locked and a tap starts nothing.
+	[Fact]
+	public void Job3_NoBonusContest_BonusPlayIsLocked()
+	{
+		SignIn("Jo", "jo@example.com");
+		game.Do("key Escape");
+		game.Do("key Escape");
+		game.Do("click BonusButton");
+		game.Do("click SelectCarButton");
+		Assert.Contains("PlayButton: [locked]", game.Screen());
+		game.Do("click PlayButton");
+		Assert.DoesNotContain("scene: Underground", game.Screen());
+	}
+
 	[Fact]
 	public void Job7_LeaderboardListsInOrder_FourAPageWrapping_OwnEntryHighlighted()
 	{
