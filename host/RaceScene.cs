@@ -111,7 +111,7 @@ public static class RaceScene
 		for (int i = 0; i < 2; i++)
 			Prop("barrel", OnLoop(120 - 60 * i, 24), 0.8f);
 
-		// The speed trap's side test compares with world z, so it sits at z = 0, turned to face the car coming down.
+		// The speed trap on the last straight, turned to face the car coming down.
 		GameObject trap = At(Build.Object("SpeedTrap"), new Vector3(36, 0, 0));
 		trap.transform.rotation = Quaternion.Euler(0, 180, 0);
 		Trigger(trap, new Vector3(16, 4, 1));

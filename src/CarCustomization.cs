@@ -227,10 +227,8 @@ public class CarCustomization : MonoBehaviour
         CarUpgrades.Car car = carUpgrades.cars[activeCarIndex];
 
         powerBar = car.performancePower;
-        // The brake bar takes the handling value and the handling bar takes the brake value;
-        // callers read them in that order.
-        brakeBar = car.performanceHandling;
-        handlingBar = car.performanceBreaks;
+        brakeBar = car.performanceBreaks;
+        handlingBar = car.performanceHandling;
 
         // An upgrade counts when it is owned or is the one equipped now, so a previewed but
         // unbought upgrade still shows in the bars.
@@ -241,8 +239,8 @@ public class CarCustomization : MonoBehaviour
             {
                 var item = carUpgrades.performanceUpgrades[i];
                 powerBar += item.performancePower;
-                brakeBar += item.performanceHandling;
-                handlingBar += item.performanceBreaks;
+                brakeBar += item.performanceBreaks;
+                handlingBar += item.performanceHandling;
             }
         }
     }
@@ -494,6 +492,9 @@ public class CarCustomization : MonoBehaviour
 
         foreach (var visuals in carVisualizer.visuals)
         {
+            // The smoke of the upgrade chosen before is replaced.
+            if (visuals.hasSmokes())
+                Destroy(visuals.smokeEmitter.gameObject);
             GameObject smokeGameObject = Instantiate(particles) as GameObject;
             smokeGameObject.transform.parent = visuals.wheel.transform;
             smokeGameObject.transform.localPosition = Vector3.zero;
@@ -516,13 +517,14 @@ public class CarCustomization : MonoBehaviour
         int sound = carConfig.GetUpgrade(CarUpgrades.UpgradeType.ExhaustSound);
         AudioClip[] sounds = carUpgrades.exhaustSounds[sound].sounds;
 
-        // The count mismatch is only logged; the clips are still assigned by index.
+        // The count mismatch is only logged; the clips are still assigned by index, as far as both
+        // lists go.
         if (sounds.Length != carAudio.engineSfx.Count)
         {
             Debug.LogError("Invalid exhaustSounds count: " + sounds.Length);
         }
 
-        for (int i = 0; i < sounds.Length; i++)
+        for (int i = 0; i < sounds.Length && i < carAudio.engineSfx.Count; i++)
         {
             carAudio.engineSfx[i].sound.clip = sounds[i];
         }

@@ -103,7 +103,7 @@ public class CarVisualizer : MonoBehaviour
 				// frame, so each skid begins a new mark. The returned index continues it next
 				// frame.
 				visual.lastSkidmark = visual.skidmarkSript.PaintSkidmarks (p, intensity, drawMarks ? visual.lastSkidmark : -1, (drawMarks && !lastDrawMarks));
-				if (drawMarks) {
+				if (drawMarks && visual.hasSmokes()) {
 					UpdateSmokes(visual.smokeEmitter);
 				}
 			}

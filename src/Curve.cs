@@ -43,11 +43,13 @@ public class Curve : MonoBehaviour
 
     void Start()
     {
-        // pointPositions must already be filled by OnDrawGizmos, because after this only the
+        // The positions are stored before the points are destroyed, because after this only the
         // stored positions are left.
         CollectPoints();
+        pointPositions = new Vector3[points.Count];
         for (int i = 0 ; i < points.Count ; i++)
         {
+            pointPositions[i] = points[i].position;
             Destroy(points[i].gameObject);
         }
         points = null;
@@ -139,19 +141,19 @@ public class Curve : MonoBehaviour
 
     bool IsSkipPoint(Transform point)
     {
-        // These checks match on the material name and need the material to be assigned. Name
-        // matching also catches instance copies with a suffix in the name.
-        return point.renderer.sharedMaterial.name.Contains(skipPointMaterial.name);
+        // These checks match on the material name and are false while the material is not
+        // assigned. Name matching also catches instance copies with a suffix in the name.
+        return skipPointMaterial != null && point.renderer.sharedMaterial.name.Contains(skipPointMaterial.name);
     }
 
     bool IsEnterPoint(Transform point)
     {
-        return point.renderer.sharedMaterial.name.Contains(enterMinigameMaterial.name);
+        return enterMinigameMaterial != null && point.renderer.sharedMaterial.name.Contains(enterMinigameMaterial.name);
     }
 
     bool IsExitPoint(Transform point)
     {
-        return point.renderer.sharedMaterial.name.Contains(exitMinigameMaterial.name);
+        return exitMinigameMaterial != null && point.renderer.sharedMaterial.name.Contains(exitMinigameMaterial.name);
     }
 
     void AddSpecPoint(GameObject go, List<int> list)
@@ -219,9 +221,9 @@ public class Curve : MonoBehaviour
         }
 
         this.points = new List<Transform>();
-        // points.Count is read after the list is replaced, so it is 0 here, and only Point0 to
-        // Point9 are searched. Names that skip a number are left out.
-        for (int i = 0 ; i < points.Count + 10 ; i++)
+        // Every point is a child, so the names up to the child count, and ten more for numbers
+        // that were skipped, are searched.
+        for (int i = 0 ; i < transform.childCount + 10 ; i++)
         {
             Transform point = transform.Find("Point" + i);
             if (point != null)
@@ -322,8 +324,7 @@ public class Curve : MonoBehaviour
     public float GetLength()
     {
         float length = 0;
-        // Uses points.Count but reads pointPositions, so the two lists must have the same length.
-        for (int i = 1 ; i < points.Count ; i++)
+        for (int i = 1 ; i < pointPositions.Length ; i++)
         {
             length += (pointPositions[i - 1] - pointPositions[i]).magnitude;
         }

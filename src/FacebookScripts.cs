@@ -26,6 +26,15 @@ public class FacebookScripts : MonoBehaviour
         FacebookManager.reauthorizationSucceededEvent += OnPostPermissionsGranted;
         FacebookManager.reauthorizationFailedEvent += OnPostPermissionsDismissed;
     }
+
+	void OnDestroy()
+	{
+        // The events are static: a reloaded scene's new instance must be the only listener.
+        FacebookManager.sessionOpenedEvent -= OnLoginSuccess;
+        FacebookManager.loginFailedEvent -= OnLoginFailed;
+        FacebookManager.reauthorizationSucceededEvent -= OnPostPermissionsGranted;
+        FacebookManager.reauthorizationFailedEvent -= OnPostPermissionsDismissed;
+    }
 	
 	public void GetLikes()
 	{

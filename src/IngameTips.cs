@@ -120,7 +120,7 @@ public class IngameTips : MonoBehaviour {
         if (this.timesRepeatedTip2 > this.showAfterTimesTip2) {
             this.showTip = 2;
             // Reset
-            this.startAccTip3 = 0;
+            this.startAccTip2 = 0;
             this.sumAlphas = this.numAlphas = 0;
             this.timesRepeatedTip2 = 0;
         }

@@ -24,9 +24,9 @@ public class IngameTipsAnimation : MonoBehaviour {
 
     public void StartAnimation()
     {
-        // The slide-out starts one slideInDuration before endTime, so the tip is on screen for
-        // about total minus two slide durations. A 5 s total with 1 s slides leaves 3 s centred.
-        this.endTime = Time.time + animationTotalDuration - slideInDuration;
+        // The slide-out starts one slideInDuration before endTime, so the tip is centred for the
+        // total minus two slide durations. A 5 s total with 1 s slides leaves 3 s centred.
+        this.endTime = Time.time + animationTotalDuration;
         this.isRunning = true;
         isEnding = false;
 		TweenTransform.Begin(gameObject, slideInDuration, targetLeft, targetCenter);

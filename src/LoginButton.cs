@@ -9,7 +9,6 @@ public class LoginButton : MenuButtonBase
 
 	void OnClick()
 	{
-		// Reads the label text, not the input value.
-		menuController.Login(usernameInput.label.text, emailInput.label.text, nextPage, errorPage);
+		menuController.Login(usernameInput.text, emailInput.text, nextPage, errorPage);
 	}
 }

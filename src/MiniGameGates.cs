@@ -18,9 +18,8 @@ public class MiniGameGates : MonoBehaviour
         // The check is on the object name "Car", not a tag.
         if (collider.gameObject.name != "Car") return;
 
-        float selfPosition = this.transform.position.z;
-        // Compares the car's local z against the gate's world z, so the side test works as a 0
-        // split only when the gate sits at world z 0.
+        // The car's z in the gate's own space: the gate itself is at 0 there.
+        float selfPosition = 0;
         float colliderPosition = this.transform.InverseTransformPoint(collider.transform.position).z;
         
         // Collision from negative side

@@ -16,11 +16,13 @@ public class NextEventWebService {
         ServerController server = Utils.FindSceneObject<ServerController>();
         if (request.error != null) {
             Debug.LogError("Get NextEventInfo failed: " + request.error);
+            request.Dispose();
             server.FinalizeCancelled();
             yield break;
         }
 
         menu.SetNextEventInfo(request.text);
+        request.Dispose();
         server.FinalizeOK();
     }
 }

@@ -19,7 +19,8 @@ public class RewriteBacks : MonoBehaviour
 
 	public Target target;
 
-	void Start()
+	// Awake, not Start: OnEnable can run before Start.
+	void Awake()
 	{
 		stateController = Utils.FindSceneObject<StateController>();
 	}

@@ -210,8 +210,11 @@ public class ScoreCalculator : MonoBehaviour
         car.FinishRace(); // Should done first to avoid flipping out after finishing a follow-the-line section.
 
         // publicPoints already includes the running drift, and that drift is shown as banked just
-        // below.
+        // below; its clipping and speed points are banked here.
         driftSkillPoints = (int)publicPoints;
+        clippingFrontPoints += tempClipFront;
+        clippingRearPoints += tempClipRear;
+        speedTrapPoints += (int)tempSpeed;
         EndShowingScore(tempTotalPoints, Color.green);
 
         stylePoints = carCustomization.CalculateStylePoints();
@@ -481,7 +484,7 @@ public class ScoreCalculator : MonoBehaviour
 
     public void AddCollisionPenaltyPoints(int points, Vector3 position)
     {
-        // For one second after zeroedTime, collisions cost nothing.
+        // For one second after a collision wiped the drift (zeroedTime), collisions cost nothing.
         if (Time.time > zeroedTime + 1)
         {
             // The penalty can never be more than the unbanked points, so banked points can never
@@ -491,6 +494,7 @@ public class ScoreCalculator : MonoBehaviour
             penaltyPoints += points;
             if (results)
             {
+                zeroedTime = Time.time;
                 EndShowingScore(-tempTotalPoints, Color.red);
                 ResetTempPoints();
             }

@@ -35,7 +35,9 @@ public class ScoreWebService : BaseWebService {
         }
 
         Debug.Log(request.text);
-        SaveScoresLocally(request.text, false);
+        if (request.text.Length > 0) {
+            SaveScoresLocally(request.text, false);
+        }
         server.FinalizeSpecialeventHighscoreAction();
     }
 
@@ -130,7 +132,9 @@ public class ScoreWebService : BaseWebService {
         Debug.Log(request.text);
         PlayerPrefs.SetString("tournament_score_set", request.text);
         Prime31.Utils.logObject("SetScore: " + Score + " tournament: " + TournamentId + " server reply: " + request.text);
-        SaveScoresLocally(request.text, false);
+        if (request.text.Length > 0) {
+            SaveScoresLocally(request.text, false);
+        }
         server.FinalizeScoreSetAction();
     }
 

@@ -37,7 +37,8 @@ public class SpeedTrap : MonoBehaviour
             return;
         }
 
-        float triggerPosition = transform.position.z;
+        // The car's z in the trap's own space: the trap itself is at 0 there.
+        float triggerPosition = 0;
         float colliderPosition = transform.InverseTransformPoint(collider.transform.position).z;
         // A hit from the wrong side uses the stored maximum, which is then divided again at line
         // 626.

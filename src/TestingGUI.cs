@@ -20,8 +20,8 @@ public class TestingGUI : MonoBehaviour
 	void Start ()
 	{
 		car = Utils.FindSceneObject<CarWheelControl>();
-		// Set to 2 because ChangeCamera increments first, so the third setup is applied at start.
-		activeCamSetup = 2;
+		// Set to 1 because ChangeCamera increments first, so the third setup is applied at start.
+		activeCamSetup = 1;
 		ChangeCamera();
 	}
 

@@ -46,16 +46,15 @@ public class TournamentWebService : BaseWebService
 
 		Debug.Log(request.text);
 
-		// Assumes the body is a JSON object; the keys below are read without checking that they
-		// exist.
-		Dictionary<string, object> dict = Prime31.Json.decode(request.text) as Dictionary<string, object>;
+		// A body that is not a JSON object, or lacks one of the IDs, fails to parse below.
+		Dictionary<string, object> dict = Prime31.Json.decode(request.text) as Dictionary<string, object> ?? new Dictionary<string, object>();
 
 		int id = 0, stageId = 0, bonusId = 0, playersToQualify = 0, playerPos = -1, numInContest = -1;
 
-		bool goodId = int.TryParse(dict["TournamentRepresentId"].ToString(), out id);
-		bool goodStageID = int.TryParse(dict["TournamentId"].ToString(), out stageId);
-		bool goodBonusId = int.TryParse(dict["BonusTournamentId"].ToString(), out bonusId);
-		bool goodPlayersCount = int.TryParse(dict["PlayersToPassTournament"].ToString(), out playersToQualify);
+		bool goodId = dict.ContainsKey("TournamentRepresentId") && int.TryParse(dict["TournamentRepresentId"].ToString(), out id);
+		bool goodStageID = dict.ContainsKey("TournamentId") && int.TryParse(dict["TournamentId"].ToString(), out stageId);
+		bool goodBonusId = dict.ContainsKey("BonusTournamentId") && int.TryParse(dict["BonusTournamentId"].ToString(), out bonusId);
+		bool goodPlayersCount = dict.ContainsKey("PlayersToPassTournament") && int.TryParse(dict["PlayersToPassTournament"].ToString(), out playersToQualify);
 
 		// Any of the four IDs failing to parse counts as results not yet ready: the loading page
 		// shows a waiting message and the call is cancelled.

@@ -50,10 +50,8 @@ namespace Prime31
 		public static event Action reauthorizationSucceededEvent;
 		public static event Action<string> reauthorizationFailedEvent;
 
-		// Listeners on destroyed objects (an earlier scene's) are not called.
-		static bool Live(Delegate h) { UnityEngine.Object o = h.Target as UnityEngine.Object; return (object)o == null || o != null; }
-		static void Raise(Action e) { if (e != null) foreach (Action h in e.GetInvocationList()) if (Live(h)) h(); }
-		static void Raise(Action<string> e, string error) { if (e != null) foreach (Action<string> h in e.GetInvocationList()) if (Live(h)) h(error); }
+		static void Raise(Action e) { if (e != null) e(); }
+		static void Raise(Action<string> e, string error) { if (e != null) e(error); }
 
 		internal static void SessionOpened() { Raise(sessionOpenedEvent); }
 		internal static void LoginFailed(string error) { Raise(loginFailedEvent, error); }

@@ -130,13 +130,13 @@ public class GarageTests
 		{
 			MenuController menu = game.Find<MenuController>();
 			CarCustomization custom = game.Find<CarCustomization>();
-			// The first car: power 0.3, handling 0.4 (on the brake bar), brakes 0.3 (on the handling bar).
-			Assert.Equal(new[] { 0.3f, 0.4f, 0.3f }, new[] { menu.powerBar.value, menu.brakeBar.value, menu.handlingBar.value });
+			// The first car: power 0.3, brakes 0.3, handling 0.4.
+			Assert.Equal(new[] { 0.3f, 0.3f, 0.4f }, new[] { menu.powerBar.value, menu.brakeBar.value, menu.handlingBar.value });
 			custom.carUpgradesConfig.SetUpgradeState(Type.Performance, 1, CarUpgradesConfig.State.Owned);
 			custom.SetUpgrade(Type.Performance, 2, false);	// owned +0.1, equipped +0.2
 			menu.UpdatePerformanceBars();
 			Assert.Equal(0.6f, menu.powerBar.value, 4);
-			Assert.Equal(0.7f, menu.brakeBar.value, 4);
+			Assert.Equal(0.7f, menu.handlingBar.value, 4);
 
 			// Owned only, on the car select page: with the first and last cars owned, the middle one is skipped both ways.
 			foreach (string click in new[] { "PracticeButton", "CountryEgypt", "DonutButton" })

@@ -122,6 +122,15 @@ public class MenuTests
 			Assert.Equal(defaults, states.defaultBacks);
 			Assert.Empty(states.backPages);
 			Assert.Contains("title: Main menu", game.Screen());
+
+			// A RewriteBacks on an object enabled for the first time rewrites the stack at once.
+			GameObject rewriter = new GameObject("Rewriter");
+			rewriter.SetActive(false);
+			RewriteBacks rewrite = rewriter.AddComponent<RewriteBacks>();
+			rewrite.target = RewriteBacks.Target.OnEnable;
+			rewrite.newBacks = new List<Page> { menu.country };
+			rewriter.SetActive(true);
+			Assert.Equal(new List<Page> { menu.country }, states.backPages);
 		}
 	}
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -119,6 +121,64 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void Curve_CollectsMoreThanTenPoints_OnlySomeSpecialMaterials_StoresThePositionsAtPlayStart()
+	{
+		using (HostHarness game = new HostHarness())
+		{
+			Curve curve = new GameObject("Curve").AddComponent<Curve>();
+			curve.skipPointMaterial = new Material("") { name = "CurveSkip" };
+			for (int i = 0; i < 12; i++)
+				curve.AddPoint().transform.position = new Vector3(0, 0, 2 * i);
+			curve.ChangeMaterial(curve.points[6].gameObject, Curve.PointType.SkipPoint);
+			UnityEngine.Object.DestroyImmediate(curve.points[11].gameObject);
+			// The editor's gizmo pass collects the eleven points left again.
+			typeof(Curve).GetMethod("OnDrawGizmos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(curve, null);
+			Assert.Equal(11, curve.GetPointPositions().Length);
+			Assert.Equal(new List<int> { 6, 10 }, curve.skipPoints);
+
+			// Play start stores the positions as they are then; the point objects are gone.
+			curve.points[10].position = new Vector3(0, 0, 30);
+			Engine.Step();
+			Assert.Null(curve.points);
+			Assert.Equal(new Vector3(0, 0, 30), curve.GetPointPositions()[10]);
+			Assert.Equal(30f, curve.GetLength(), 3);
+		}
+	}
+
+	[Fact]
+	public void SpeedTrapAndGate_JudgeTheCarsSideInTheirOwnSpace_WhereverTheyStand()
+	{
+		CarWheelControl car;
+		using (HostHarness game = Race(out car))
+		{
+			// The trap moved up the last straight, facing the car that comes down it (towards -z).
+			SpeedTrap trap = game.Find<SpeedTrap>();
+			Collider hit = car.transform.Find("Car").GetComponent<Collider>();
+			trap.transform.position = new Vector3(36, 0, 20);
+			car.rigidbody.velocity = new Vector3(0, 0, -10);
+			car.transform.position = new Vector3(36, 0.5f, 19);
+			trap.gameObject.SendMessage("OnTriggerEnter", hit, SendMessageOptions.RequireReceiver);
+			Assert.Equal("", trap.scoreText.text);
+			car.transform.position = new Vector3(36, 0.5f, 21);
+			trap.gameObject.SendMessage("OnTriggerEnter", hit, SendMessageOptions.RequireReceiver);
+			Assert.StartsWith("Speed: ", trap.scoreText.text);
+
+			// The entry gate (z = 30) made one-sided: only leaving it on its far side sets its factor.
+			MiniGameGates gate = game.Object("GateEnter").GetComponent<MiniGameGates>();
+			gate.hitSide = MiniGameGates.HitSide.Negative;
+			FieldInfo factor = typeof(ScoreCalculator).GetField("globalCoeff", BindingFlags.NonPublic | BindingFlags.Instance);
+			ScoreCalculator scores = game.Find<ScoreCalculator>();
+			factor.SetValue(scores, 0f);
+			car.transform.position = new Vector3(0, 0.5f, 29);
+			gate.gameObject.SendMessage("OnTriggerExit", hit, SendMessageOptions.RequireReceiver);
+			Assert.Equal(0f, factor.GetValue(scores));
+			car.transform.position = new Vector3(0, 0.5f, 31);
+			gate.gameObject.SendMessage("OnTriggerExit", hit, SendMessageOptions.RequireReceiver);
+			Assert.Equal(gate.scoreFactor, factor.GetValue(scores));
+		}
+	}
+
+	[Fact]
 	public void CountDown_IsDoneOnlyAfterCountingDown()
 	{
 		CarWheelControl car;
@@ -161,6 +221,8 @@ public class RaceTests
 			Engine.Run(0.5f);
 			Assert.True(car.transform.eulerAngles.y > yaw + 10f);
 
+			// A wheel with no smoke emitter: the marks and the squeal still follow the slide.
+			car.GetComponent<CarVisualizer>().visuals[0].smokeEmitter = null;
 			game.Do("touch 2 700 100");
 			game.Do("tilt 0.6");
 			Engine.Run(0.6f);
@@ -339,8 +401,10 @@ public class RaceTests
 		using (HostHarness game = new HostHarness("TestWholeTrack"))
 		{
 			// The third setup is applied at the start; the button shows the one in use and goes on to the next.
-			Assert.Contains("CAM 4 / 4", Engine.guiTexts);
+			Assert.Contains("CAM 3 / 4", Engine.guiTexts);
 			TestingGUI testing = game.Find<TestingGUI>();
+			Assert.Equal(testing.cams[2].cameraFOV, testing.mainCamera.GetComponent<Camera>().fieldOfView);
+			game.Do("gui CAM 3 / 4");
 			game.Do("gui CAM 4 / 4");
 			Assert.Contains("CAM 1 / 4", Engine.guiTexts);
 			Assert.Equal(testing.cams[0].cameraFOV, testing.mainCamera.GetComponent<Camera>().fieldOfView);

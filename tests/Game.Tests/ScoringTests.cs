@@ -81,6 +81,30 @@ public class ScoringTests
 			scores.AddCollisionPenaltyPoints(1, car.transform.position);
 			Slide(car, line, ref s, 0.3f, 40, 4);
 			Assert.Null(Factor(game));
+			// A hit that wipes the drift gives a second's grace: a hit within it costs the next drift nothing.
+			scores.AddCollisionPenaltyPoints(100000, car.transform.position);
+			Slide(car, line, ref s, 0.9f, 40, 4);
+			float kept = scores.publicPoints;
+			Assert.True(scores.IsCalculatingPoints());
+			scores.AddCollisionPenaltyPoints(1, car.transform.position);
+			Assert.Equal(kept, scores.publicPoints);
+		}
+	}
+
+	[Fact]
+	public void FinishMidDrift_BanksItsClippingAndSpeedPoints()
+	{
+		CarWheelControl car;
+		FollowTheLine line;
+		using (HostHarness game = Race(out car, out line))
+		{
+			ScoreCalculator scores = game.Find<ScoreCalculator>();
+			float s = 2;
+			Slide(car, line, ref s, 0.9f, 45, 2, game.Object("traffic_cone"), "CornerFR", 1f);
+			Assert.True(scores.IsCalculatingPoints());
+			scores.FinishGame();
+			Assert.True(RaceResults.clipFrontPoints > 0);
+			Assert.True(RaceResults.speedTrapPoints > 0);
 		}
 	}
 

@@ -57,7 +57,12 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	[Fact]
 	public void Job4_SignIn_StoresTheUser_LanguageAndTournamentFollow_PushIdOnce_ErrorsStaySignedOut()
 	{
-		string screen = SignIn("", "nobody@example.com");
+		// An empty name whose label shows a prompt: the typed value, not the label, is sent.
+		game.Do("click SignInButton");
+		game.Do("type EmailInput nobody@example.com");
+		game.Object("UsernameInput").GetComponent<UIInput>().label.text = "Your name";
+		game.Do("click LoginButton");
+		string screen = game.Screen();
 		Assert.Contains("Title: " + LocalizationUtils.InvalidLogin, screen);
 		Assert.False(menu.GetLoginStatus());
 		game.Do("click OkButton");

@@ -8,7 +8,9 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -130,6 +132,39 @@ public class ServerTests : IClassFixture<GameServerFixture>, IDisposable
 		Commands.Settle();
 	}
 
+	/// Runs the action with GAME_SERVER pointing at a loopback listener that answers every request with the body.
+	void WithReply(string body, Action action)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener listener = new HttpListener();
+		listener.Prefixes.Add(url + "/");
+		listener.Start();
+		Task.Run(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerResponse response = listener.GetContext().Response;
+					byte[] bytes = Encoding.UTF8.GetBytes(body);
+					response.OutputStream.Write(bytes, 0, bytes.Length);
+					response.Close();
+				}
+			}
+			catch (Exception) { }
+		});
+		Environment.SetEnvironmentVariable("GAME_SERVER", url);
+		try { action(); }
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER", server.url);
+			listener.Close();
+		}
+	}
+
 	[Fact]
 	public void Login_HoldsTheOneSlot_ThenChainsLanguageAndTournament()
 	{
@@ -191,6 +226,24 @@ public class ServerTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Null(menu.GetTournamentData());
 		Assert.Equal(ServerController.State.Cancelled, SlotState());
 		Assert.Equal(LocalizationUtils.Localize("MsgWaitingResults"), menu.loadingPage.errorTitle);
+	}
+
+	[Fact]
+	public void UnreadableReplies_TournamentInfoAndScoreStillFreeTheSlot()
+	{
+		menu.SetPlayMode(MenuController.PlayMode.Career);
+		Login("Fay", "fay@example.com");
+
+		// An error message instead of the tournament info: cancelled as results not yet ready.
+		WithReply("{\"Error\":\"maintenance\"}", () => { menu.CheckConnection(null, null); Commands.Settle(); });
+		Assert.Equal(ServerController.Action.None, SlotAction());
+		Assert.Equal(ServerController.State.Cancelled, SlotState());
+		Assert.Equal(LocalizationUtils.Localize("MsgWaitingResults"), menu.loadingPage.errorTitle);
+
+		// An empty reply to a score: the score step ends and the tournament reload that follows it is cancelled.
+		WithReply("", () => { menu.SubmitScore(500, null, null); Commands.Settle(); });
+		Assert.Equal(ServerController.Action.None, SlotAction());
+		Assert.Equal(ServerController.State.Cancelled, SlotState());
 	}
 
 	[Fact]

@@ -61,6 +61,15 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 			Assert.False(menu.GetLoginStatus());
 			Assert.Equal("", menu.GetUserID() + menu.GetFacebookID() + PlayerPrefs.GetString("facebook_picture_url"));
 			Assert.False(FacebookAndroid.isSessionValid());
+
+			// The menu loaded again (as after a race): only its new objects hear the sign-in.
+			Application.LoadLevel("Menu");
+			Commands.Settle();
+			mark = server.log.Count;
+			game.Do("click SignInButton");
+			game.Do("click FacebookButton");
+			Assert.Contains("page: Country", game.Screen());
+			Assert.Single(server.Requests(mark), r => r.EndsWith("UserRegisterFb.php"));
 		}
 	}
 
