@@ -28,11 +28,7 @@ public class GameServerFixture : IDisposable
 
 	public GameServerFixture()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-
+		int port = FreePort();
 		ManualResetEventSlim started = new ManualResetEventSlim();
 		process = new Process { StartInfo = new ProcessStartInfo("dotnet", "\"" + ServerDll() + "\" " + port) { RedirectStandardOutput = true } };
 		process.OutputDataReceived += (sender, e) =>
@@ -46,6 +42,16 @@ public class GameServerFixture : IDisposable
 		Assert.True(started.Wait(TimeSpan.FromSeconds(30)), "the game server stand-in did not start");
 		url = "http://127.0.0.1:" + port;
 		Environment.SetEnvironmentVariable("GAME_SERVER", url);
+	}
+
+	/// A loopback port that nothing listens on.
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	/// GET on the server (an admin route or a request of another player); returns the reply.
@@ -135,10 +141,8 @@ public class ServerTests : IClassFixture<GameServerFixture>, IDisposable
 	/// Runs the action with GAME_SERVER pointing at a loopback listener that answers every request with the body.
 	void WithReply(string body, Action action)
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		string url = "http://127.0.0.1:" + GameServerFixture.FreePort();
+		byte[] bytes = Encoding.UTF8.GetBytes(body);
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add(url + "/");
 		listener.Start();
@@ -149,7 +153,6 @@ public class ServerTests : IClassFixture<GameServerFixture>, IDisposable
 				while (true)
 				{
 					HttpListenerResponse response = listener.GetContext().Response;
-					byte[] bytes = Encoding.UTF8.GetBytes(body);
 					response.OutputStream.Write(bytes, 0, bytes.Length);
 					response.Close();
 				}
