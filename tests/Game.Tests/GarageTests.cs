@@ -2,12 +2,12 @@ using UnityEngine;
 using Xunit;
 using Type = CarUpgrades.UpgradeType;
 
-/// Jobs 8 and 15 (garage, graphics quality) typed as a player would, and the rules they rest on: CarConfig's defaults
+/// The garage and the graphics quality typed as a player would, and the rules they rest on: CarConfig's defaults
 /// and saving, style points, performance sums, car browsing over owned cars.
 public class GarageTests
 {
 	[Fact]
-	public void Job8_BrowseBuyCarsAndUpgrades_TryOnReverts_UnlockAll_SecondStartKeepsThem()
+	public void BrowseBuyCarsAndUpgrades_TryOnReverts_UnlockAll_SecondStartKeepsThem()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -72,7 +72,7 @@ public class GarageTests
 	}
 
 	[Fact]
-	public void Job15_QualitySliderSetsBarLevelAndPrefs_ASecondStartAndARaceReadIt()
+	public void QualitySliderSetsBarLevelAndPrefs_ASecondStartAndARaceReadIt()
 	{
 		using (HostHarness game = new HostHarness())
 		{

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Job 11 (choose a language) and the rules it rests on.
+/// Choosing a language and the rules it rests on.
 public class LanguageTests
 {
 	/// The Settings page in that language: title, a button's label, the LocalizeButton variant, and every reader.
@@ -21,7 +21,7 @@ public class LanguageTests
 	}
 
 	[Fact]
-	public void Job11_ChooseArabicFrenchEnglish_EverythingFollows_RestartKeepsTheChoice()
+	public void ChooseArabicFrenchEnglish_EverythingFollows_RestartKeepsTheChoice()
 	{
 		Application.systemLanguage = SystemLanguage.French;
 		try

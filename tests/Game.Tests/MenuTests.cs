@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// Jobs 1, 2 and 3 (start, navigation, choosing mode, country, stage and mini-game) typed as a player would, and the
+/// Start, navigation, choosing mode, country, stage and mini-game typed as a player would, and the
 /// rules they rest on: StateController's back stack and display conditions, MenuController's message queue.
 public class MenuTests
 {
 	[Fact]
-	public void Job1_FirstStartBuysTheStartingCar_SecondStartKeepsThePrefs()
+	public void FirstStartBuysTheStartingCar_SecondStartKeepsThePrefs()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -33,7 +33,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job2And3_CareerCountryStageMiniGame_TitlesFollow_BackAndEscapeReturn()
+	public void CareerCountryStageMiniGame_TitlesFollow_BackAndEscapeReturn()
 	{
 		using (HostHarness game = new HostHarness())
 		{

@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// Jobs 16, 17, 18 and 22 (race start, setup, driving, debug tools) and the rules they rest on.
+/// Race start, setup, driving and the debug tools, and the rules they rest on.
 public class RaceTests
 {
 	static readonly Vector2 Throttle = new Vector2(900, 100), Handbrake = new Vector2(700, 100), Brake = new Vector2(60, 100);
@@ -34,7 +34,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job16_PracticeCountryMiniGame_LoadsEnvironmentAndLayout_LoadingScreenMovesUnderTheRaceUI()
+	public void PracticeCountryMiniGame_LoadsEnvironmentAndLayout_LoadingScreenMovesUnderTheRaceUI()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -67,7 +67,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job16_StartLevelGridStartsAnyEnvironmentAndLayout()
+	public void StartLevelGridStartsAnyEnvironmentAndLayout()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -80,7 +80,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job16_StartGameButtonLoadsItsLevel()
+	public void StartGameButtonLoadsItsLevel()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -91,7 +91,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job17_CarStandsAtTheFirstCurvePointFacingTheSecond_CrowdAtTheSpots()
+	public void CarStandsAtTheFirstCurvePointFacingTheSecond_CrowdAtTheSpots()
 	{
 		CarWheelControl car;
 		using (HostHarness game = Race(out car, "Riyadh", "MiniGame_Donut"))
@@ -206,7 +206,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job18_ThrottleTiltAndHandbrakeDriveTurnAndDrift()
+	public void ThrottleTiltAndHandbrakeDriveTurnAndDrift()
 	{
 		CarWheelControl car;
 		using (HostHarness game = Drive(out car, 2f))
@@ -277,7 +277,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job19_DriftingAlongTheLineScores_ClippingSpeedTrapAndPopups()
+	public void DriftingAlongTheLineScores_ClippingSpeedTrapAndPopups()
 	{
 		CarWheelControl car;
 		using (HostHarness game = Race(out car))
@@ -304,7 +304,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job19_HittingAConeCostsTheRunningDrift()
+	public void HittingAConeCostsTheRunningDrift()
 	{
 		CarWheelControl car;
 		using (HostHarness game = Race(out car))
@@ -325,7 +325,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job20_PauseStopsTime_ResumeRestartExit()
+	public void PauseStopsTime_ResumeRestartExit()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -379,7 +379,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job21_FinishShowsTheResultsInTheMenu_CashAddedToCredits()
+	public void FinishShowsTheResultsInTheMenu_CashAddedToCredits()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -396,7 +396,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void Job22_TestingGuiButtonsAct()
+	public void TestingGuiButtonsAct()
 	{
 		using (HostHarness game = new HostHarness("TestWholeTrack"))
 		{

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 21's submission rules: the results page after a race sends the score on a final stage, adds skill points and
+/// The submission rules: the results page after a race sends the score on a final stage, adds skill points and
 /// reloads the high scores on a qualifier (moving on once they exceed the requirement), and sends nothing in practice.
 /// </summary>
 public class ResultsTests : IClassFixture<GameServerFixture>, IDisposable

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 4, 6, 7, 12, 13 and 14 as a player types them, against the game server stand-in; the server's admin routes
-/// play the tournament organiser and the other players.
+/// Sign-in, tournament info, leaderboards, next event, winner contact info and push messages as a player types them,
+/// against the game server stand-in; the server's admin routes play the tournament organiser and the other players.
 /// </summary>
 public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 {
@@ -55,7 +55,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job4_SignIn_StoresTheUser_LanguageAndTournamentFollow_PushIdOnce_ErrorsStaySignedOut()
+	public void SignIn_StoresTheUser_LanguageAndTournamentFollow_PushIdOnce_ErrorsStaySignedOut()
 	{
 		// An empty name whose label shows a prompt: the typed value, not the label, is sent.
 		game.Do("click SignInButton");
@@ -103,7 +103,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job6_NewTournamentWelcomesAndClearsSkillPoints_RegionFinalShowsTheRegionalMessage()
+	public void NewTournamentWelcomesAndClearsSkillPoints_RegionFinalShowsTheRegionalMessage()
 	{
 		SignIn("Ben", "ben@example.com");
 		ToStages();
@@ -128,9 +128,9 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Equal(3, menu.GetTournamentStage());
 	}
 
-	/// Job 6's end: a bonus contest that ran out while the player raced shows the end message on the results page.
+	/// The contest's end: a bonus contest that ran out while the player raced shows the end message on the results page.
 	[Fact]
-	public void Job6_EndedTournamentShowsTheEndMessage()
+	public void EndedTournamentShowsTheEndMessage()
 	{
 		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=20");
 		SignIn("Eve", "eve@example.com");
@@ -144,9 +144,9 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Contains("Title: " + LocalizationUtils.TournamentEnded, game.Screen());
 	}
 
-	/// Job 6's bonus level after a new start, signed in: the tap loads the tournament info, so its Play is not locked.
+	/// The bonus level after a new start, signed in: the tap loads the tournament info, so its Play is not locked.
 	[Fact]
-	public void Job6_BonusAfterANewStart_PlayIsNotLocked_StartsTheBonusRace()
+	public void BonusAfterANewStart_PlayIsNotLocked_StartsTheBonusRace()
 	{
 		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=86400");
 		SignIn("Ivy", "ivy@example.com");
@@ -158,9 +158,9 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 		Assert.Contains("scene: Underground", game.Screen());
 	}
 
-	/// Job 3's locked bonus level: with no bonus contest its Play is locked and a tap starts nothing.
+	/// The locked bonus level: with no bonus contest its Play is locked and a tap starts nothing.
 	[Fact]
-	public void Job3_NoBonusContest_BonusPlayIsLocked()
+	public void NoBonusContest_BonusPlayIsLocked()
 	{
 		SignIn("Jo", "jo@example.com");
 		game.Do("key Escape");
@@ -173,7 +173,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job7_LeaderboardListsInOrder_FourAPageWrapping_OwnEntryHighlighted()
+	public void LeaderboardListsInOrder_FourAPageWrapping_OwnEntryHighlighted()
 	{
 		server.Get("/admin/tournament?TournamentId=7001");
 		foreach (int score in new[] { 900, 700, 500, 300, 100 })
@@ -204,7 +204,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job12_NextEventTextFromTheServerInItsMessage()
+	public void NextEventTextFromTheServerInItsMessage()
 	{
 		server.Get("/admin/tournament?NextEvent=Next%20cup%20on%20Friday");
 		game.Do("click SettingsButton");
@@ -213,7 +213,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job13_WinnerContactInfoReachesTheServer()
+	public void WinnerContactInfoReachesTheServer()
 	{
 		SignIn("Dan", "dan@example.com");
 		Tutorial();
@@ -233,7 +233,7 @@ public class ServerJobTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job14_PushMessageArrives_NotPassedLeadsToTheLeaderboard()
+	public void PushMessageArrives_NotPassedLeadsToTheLeaderboard()
 	{
 		SignIn("Eve", "eve@example.com");
 		Tutorial();

@@ -96,9 +96,10 @@ public class GameServerFixture : IDisposable
 }
 
 /// <summary>
-/// Jobs 4, 6, 7, 13, 14 at the rules they rest on, driven through MenuController and ServerController as the game
-/// calls them, against the server stand-in: the one-action slot and its chains, sign-in refused or failing,
-/// TournamentWebService's parse failure, SaveScoresLocally's place and sponsor percent.
+/// Sign-in, tournament info, leaderboards, winner contact info and push messages at the rules they rest on, driven
+/// through MenuController and ServerController as the game calls them, against the server stand-in: the one-action
+/// slot and its chains, sign-in refused or failing, TournamentWebService's parse failure, SaveScoresLocally's place
+/// and sponsor percent.
 /// </summary>
 public class ServerTests : IClassFixture<GameServerFixture>, IDisposable
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 5, 9 and 10 (Facebook sign-in and sign-out, buying credits, crowd support) as a player types them, against
+/// Facebook sign-in and sign-out, buying credits and crowd support as a player types them, against
 /// the server stand-in and the Facebook and billing stand-ins; then FacebookScripts' posting rules.
 /// </summary>
 public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
@@ -25,7 +25,7 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job5_FacebookSignIn_FailsWithoutAUser_ThenStoresAndRegistersTheProfile_SignOutClearsIt()
+	public void FacebookSignIn_FailsWithoutAUser_ThenStoresAndRegistersTheProfile_SignOutClearsIt()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -74,7 +74,7 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job9_CreditsPage_PurchaseAnswersUnpaid_CreditsStay_UnlessTheTestSaysPaid()
+	public void CreditsPage_PurchaseAnswersUnpaid_CreditsStay_UnlessTheTestSaysPaid()
 	{
 		using (HostHarness game = new HostHarness())
 		{
@@ -90,7 +90,7 @@ public class SocialTests : IClassFixture<GameServerFixture>, IDisposable
 	}
 
 	[Fact]
-	public void Job10_CrowdPost_StoresThePostAndEmptiesTheButton_LikesBecomeCrowdPoints()
+	public void CrowdPost_StoresThePostAndEmptiesTheButton_LikesBecomeCrowdPoints()
 	{
 		server.Get("/admin/tournament?BonusTournamentId=12&BonusTournamentEndDate=86400");
 		using (HostHarness game = new HostHarness())
